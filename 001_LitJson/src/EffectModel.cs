@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EffectModel : BaseObjModel
+{
+
+    public Charater master;//效果执行体  
+}
