@@ -17,7 +17,7 @@ public class AnswerQuestionService : ManagerTemplate<AnswerQuestionService>
     /// <param name="questionIndex"></param>
     public void SendShowAnswerQuestionUI(long bossId,int questionIndex)
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType == CGameType.Simple)
+        if (MonoSingleton<CGameManager>.Instance.CGameType == GameType.OFFLINE)
         {
             OnShowAnswerQuestionUI(bossId, questionIndex);
         }
@@ -28,7 +28,7 @@ public class AnswerQuestionService : ManagerTemplate<AnswerQuestionService>
     /// <param name="answerIndex"></param>
     public void SendSelectAnswer(long playerId,int answerIndex)
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType == CGameType.Simple)
+        if (MonoSingleton<CGameManager>.Instance.CGameType == GameType.OFFLINE)
         {
             OnSelectAnswer(playerId,answerIndex);
         }

@@ -1,18 +1,6 @@
 using UnityEngine;
 
 
-/// <summary>
-/// 对象类型分类
-/// </summary>
-public enum ObjectType
-{
-    None,
-    Player,//玩家
-    Monster,//怪物
-    Bullet,//子弹
-    Sound,//声音
-    Effect,//特效
-}
 
 public class BaseObjModel
 {

@@ -373,7 +373,7 @@ public class Battle : MonoBehaviour {
     /// not snap the camera while it glides. The glide lasts distance / 1000 seconds, so 1500 units
     /// takes 1.5 s. A null target drops following and still runs the callback.
     /// </summary>
-    public void SetCameraFollow(Charater obj, System.Action callBack = null)
+    public void SetCameraFollow(Charater obj = null, System.Action callBack = null)
     {
         cameraFollowObj_ = null;
         if (obj == null)

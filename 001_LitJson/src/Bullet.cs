@@ -5,6 +5,7 @@ using DG.Tweening.Plugins.Options;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using WJExcelDataClass;
 
 public class Bullet : BaseObject
 {

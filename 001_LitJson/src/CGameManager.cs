@@ -21,7 +21,9 @@ public class CGameManager : MonoSingleton<CGameManager> {
     {
         //先加载主界面所需资源
         MonoSingleton<LoadUIManager>.Instance.OnLoadSceneVirtual("Main", () => {
-            Singleton<UIManager>.Instance.ShowUI<MainUI>().Init();
+            Singleton<UIManager>.Instance.ShowUI<LoginUI>();
+            if (!Singleton<GameDataManager>.Instance.isPlayedStartVideo)
+                Singleton<UIManager>.Instance.ShowUI<VideoUI>().Init(Singleton<GameDataManager>.Instance.PlayedStartVideo);
             Singleton<SoundManager>.Instance.Play2DSound(Common.main_ui_sound, 1.0f, Vector3.zero, true);
         });
         // Kept across scene loads, so OnDestroy runs only on shutdown, and that is where progress

@@ -381,7 +381,7 @@ public class Charater : BaseObject
         }
         else if (!jumpState_)//跳起不切换姿势
         {
-            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run : AnimateState.walk);
+            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run2 : AnimateState.run);
         }
         if (!jumpState_)
         {
@@ -414,7 +414,7 @@ public class Charater : BaseObject
         }
         else if (!jumpState_)
         {
-            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run : AnimateState.walk);
+            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run2 : AnimateState.run);
         }
         if (!jumpState_)
         {
@@ -449,7 +449,7 @@ public class Charater : BaseObject
         }
         else if (!jumpState_)
         {
-            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run : AnimateState.walk);
+            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run2 : AnimateState.run);
         }
         if (!jumpState_)
         {
@@ -494,7 +494,7 @@ public class Charater : BaseObject
         }
         else if (!jumpState_)
         {
-            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run : AnimateState.walk);
+            AnimationManager.Instance.SetState(anim_, isRun2 ? AnimateState.run2 : AnimateState.run);
         }
         if (!jumpState_)
         {
@@ -715,7 +715,7 @@ public class Charater : BaseObject
         }
         if (buttleEffect == 6 && objType_ == ObjectType.player)
         {
-            ((this as Player).ChangeBody());
+            (this as Player).ChangeBody();
         }
         beHit_ = true;
         beHitTimer_ = 0;
@@ -1329,7 +1329,7 @@ public class Charater : BaseObject
         }
         else if (!msg.isJump && !msg.isAttackMove)
         {
-            AnimationManager.Instance.SetState(anim_, msg.isRun2 ? AnimateState.run : AnimateState.walk);
+            AnimationManager.Instance.SetState(anim_, msg.isRun2 ? AnimateState.run2 : AnimateState.run);
         }
         if (msg.derect == (int)Derection.down)
         {
@@ -1492,7 +1492,7 @@ public class Charater : BaseObject
         }
         if (msg.buttleEffect == 6 && objType_ == ObjectType.player)
         {
-            ((this as Player).ChangeBody());
+            (this as Player).ChangeBody();
         }
         beHit_ = true;
         beHitTimer_ = 0;

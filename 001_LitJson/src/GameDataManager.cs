@@ -98,7 +98,7 @@ public class GameDataManager : Singleton<GameDataManager> {
     /// </summary>
     void LoadData()
     {
-        string path = Application.persistentDataPath + "gamedata.json";
+        string path = Application.persistentDataPath + "/gamedata.json";
         if (!System.IO.File.Exists(path))
             System.IO.File.Create(path).Dispose();
         string s = System.IO.File.ReadAllText(path);
@@ -123,7 +123,7 @@ public class GameDataManager : Singleton<GameDataManager> {
         jd["isPlayedStartVideo"] = isPlayedStartVideo;
         s = jd.ToJson();
 
-        string path = Application.persistentDataPath + "gamedata.json";
+        string path = Application.persistentDataPath + "/gamedata.json";
         if (!System.IO.File.Exists(path))
             System.IO.File.Create(path).Dispose();
         System.IO.File.WriteAllText(path, s);

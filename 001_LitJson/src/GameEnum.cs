@@ -136,6 +136,7 @@ public enum GameType
 {
     //本地
     local = 0x00,
+    OFFLINE = local,
     //朋友游戏
     friend = 0x01,
     //所有游戏

@@ -1040,8 +1040,8 @@ public class Mount : Charater
         }
 
         // Under a non-player rider, the mount moves at three quarters of role speed.
-        moveSpeedX_ = master_.ObjType == RoleType.player ? Common.role_move_speedX : (Common.role_move_speedX / 4 * 3);
-        moveSpeedY_ = master_.ObjType == RoleType.player ? Common.role_move_speedY : (Common.role_move_speedY / 4 * 3);
+        moveSpeedX_ = master_.ObjType == ObjectType.player ? Common.role_move_speedX : (Common.role_move_speedX / 4 * 3);
+        moveSpeedY_ = master_.ObjType == ObjectType.player ? Common.role_move_speedY : (Common.role_move_speedY / 4 * 3);
     }
 
     public void Attack()

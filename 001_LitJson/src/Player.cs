@@ -1,5 +1,4 @@
 using DG.Tweening;
-using SkillSystemModel;
 using System;
 using UnityEngine;
 using WJExcelDataClass;
@@ -61,7 +60,7 @@ public class Player : Charater
         }
         // In any game type other than the default, only the local player's object reads keys and
         // advances its combo timers.
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -460,7 +459,7 @@ public class Player : Charater
     /// </summary>
     private void OnMoveLeft()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -497,7 +496,7 @@ public class Player : Charater
     /// </summary>
     private void OnMoveRight()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -531,7 +530,7 @@ public class Player : Charater
     /// </summary>
     private void OnMoveUp()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -561,7 +560,7 @@ public class Player : Charater
     /// </summary>
     private void OnMoveDown()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -591,7 +590,7 @@ public class Player : Charater
     /// </summary>
     private void OnIdle()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -624,7 +623,7 @@ public class Player : Charater
     /// </summary>
     private void OnBtnSkillAClick()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -676,7 +675,7 @@ public class Player : Charater
     /// </summary>
     private void OnBtnSkillBClick()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -726,7 +725,7 @@ public class Player : Charater
     /// </summary>
     private void OnBtnSkillSpecialClick()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {
@@ -770,7 +769,7 @@ public class Player : Charater
     /// </summary>
     private void OnBtnJumpClick()
     {
-        if (MonoSingleton<CGameManager>.Instance.CGameType != default(CGameType))
+        if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
             if (!IsSelf)
             {

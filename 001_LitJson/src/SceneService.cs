@@ -153,11 +153,11 @@ public class SceneService :  ManagerTemplate<SceneService>
             GameObject followObj = null;
             // The follow target is the first child of the owner's body or of its held object.
             // Other values leave it null.
-            if (item.follow_obj == (int)FollowObj.BODY)
+            if (item.follow_obj == (int)BulletFollowObj.master)
             {
                 followObj = master.transform.GetChild(0).gameObject;
             }
-            if (item.follow_obj == (int)FollowObj.HAND)
+            if (item.follow_obj == (int)BulletFollowObj.handupObj)
             {
                 followObj = master.HandupObj.transform.GetChild(0).gameObject;
             }

@@ -1,4 +1,3 @@
-using Net.Service;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using BS;
 using Comand;
 using JetBrains.Annotations;
 using LitJson;

@@ -83,7 +83,7 @@ public class Tools : MonoBehaviour
 
     internal static ObjectType GetObjTypeByMapElemtId(long id)
     {
-        WJExcelDataClass.map_elementItem item = Singleton<DataManager>.Instance.GetMapElementItemByID(id);
+        WJExcelDataClass.mapElementItem item = Singleton<DataManager>.Instance.GetMapElementItemByID(id);
         // Map element types 0 to 3 map directly; any other value falls back to stone.
         switch (item.type)
         {

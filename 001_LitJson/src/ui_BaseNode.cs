@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using XNode;
 using UnityEngine.UI;
 /// <summary>
 /// Base for editor nodes: each one turns its UI fields into the JsonData that the cutscene steps

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using XNode;
 using UnityEngine.UI;
 
 public class ui_CameraShake : ui_BaseNode

@@ -1,0 +1,106 @@
+// The start: what the Unity player does here. Loads scene "Boot", then reads commands from standard
+// input, one a line: wait <seconds>, key <KeyCode> [seconds], click <name or path>,
+// type <name> <text>, show, quit.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+static class Program
+{
+    static void Main()
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        string dataPath = FindGameFolder();
+        string save = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH")
+            ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "001_LitJson");
+        Directory.CreateDirectory(save);
+        // The game's own assembly holds the components the view files name.
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(CGameManager).TypeHandle);
+        Engine.Reset(dataPath, save);
+        Engine.LoadScene("Boot");
+        Engine.Step();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0) continue;
+            Console.WriteLine("> " + line.Trim());
+            switch (w[0])
+            {
+                case "wait": Engine.Run(float.Parse(w[1])); break;
+                case "key":
+                    if (Enum.TryParse(w[1], out KeyCode key)) Engine.Key(key, w.Length > 2 ? float.Parse(w[2]) : 0);
+                    else Console.WriteLine("no key " + w[1]);
+                    break;
+                case "click":
+                    if (!Engine.Click(line.Trim().Substring(6))) Console.WriteLine("nothing active named " + line.Trim().Substring(6));
+                    Engine.Step();
+                    break;
+                case "type":
+                    if (w.Length < 3 || !Engine.Type(w[1], w[2])) Console.WriteLine("no input field " + (w.Length > 1 ? w[1] : ""));
+                    Engine.Step();
+                    break;
+                case "show": Show(); break;
+                case "quit": Engine.Quit(); return;
+                default: Console.WriteLine("commands: wait <seconds> | key <KeyCode> [seconds] | click <name> | type <name> <text> | show | quit"); break;
+            }
+        }
+        Engine.Quit();
+    }
+
+    static string FindGameFolder()
+    {
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+                if (Directory.Exists(Path.Combine(d.FullName, "001_LitJson", "Resources"))) return Path.Combine(d.FullName, "001_LitJson");
+        throw new DirectoryNotFoundException("001_LitJson/Resources not found above " + Directory.GetCurrentDirectory());
+    }
+
+    /// <summary>The active screens with their texts, then the scene's game objects with their positions.</summary>
+    static void Show()
+    {
+        var sb = new StringBuilder();
+        GameObject canvas = GameObject.Find("UICanvas");
+        sb.AppendLine("screens:");
+        if (canvas != null && canvas.transform.childCount > 0)
+            foreach (Transform screen in canvas.transform.GetChild(0))
+                if (screen.gameObject.activeInHierarchy) ShowScreen(screen, sb);
+        foreach (GameObject root in Engine.Roots.ToArray())
+            foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
+                if (a.isPlaying && a.clip != null) sb.AppendLine("sound: " + a.clip.name + (a.loop ? " (loop)" : ""));
+        sb.AppendLine("scene " + SceneManager.GetActiveScene().name + ":");
+        foreach (GameObject root in Engine.Roots.ToArray())
+            if (root.activeInHierarchy && root != canvas) Objects(root.transform, sb, 1);
+        Console.Write(sb.ToString());
+    }
+
+    static void ShowScreen(Transform screen, StringBuilder sb)
+    {
+        sb.AppendLine("  [" + screen.name + "]");
+        string top = Engine.PathOf(screen.gameObject) + "/";
+        foreach (Component c in screen.GetComponentsInChildren<Component>())
+        {
+            string path = Engine.PathOf(c.gameObject).Substring(top.Length - 1).TrimStart('/');
+            switch (c)
+            {
+                case Text t when t.text != "": sb.AppendLine($"    {path}: \"{t.text}\""); break;
+                case InputField f: sb.AppendLine($"    {path}: input \"{f.text}\""); break;
+                case Slider s: sb.AppendLine($"    {path}: slider {s.value:0.##}"); break;
+                case Image i when i.sprite != null: sb.AppendLine($"    {path}: image {i.sprite.name}"); break;
+                case Button _: sb.AppendLine($"    {path}: button"); break;
+            }
+        }
+    }
+
+    static void Objects(Transform t, StringBuilder sb, int depth)
+    {
+        string[] own = t.GetComponents<Component>().Where(c => c.GetType().Namespace == null).Select(c => c.GetType().Name).ToArray();
+        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}] at {t.localPosition}");
+        foreach (Transform child in t)
+            if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth);
+    }
+}
