@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts each test from a known state, as a fresh start of the player would: a new engine, the
+/// game's statics back to their first values (singletons, EventManager), an empty save folder.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(SaveDir);
+        Restart();
+    }
+
+    /// <summary>A new run of the player on the same save folder, up to the first frame of "Boot".</summary>
+    protected void Restart()
+    {
+        Engine.Reset(DataPath, SaveDir);
+        ResetStatics();
+        UnityEngine.Random.InitState(1);
+        Engine.LoadScene("Boot");
+        Engine.Step();
+    }
+
+    static string DataPath
+    {
+        get
+        {
+            for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+                if (Directory.Exists(Path.Combine(d.FullName, "001_LitJson", "Resources"))) return Path.Combine(d.FullName, "001_LitJson");
+            throw new DirectoryNotFoundException("001_LitJson");
+        }
+    }
+
+    static void ResetStatics()
+    {
+        var types = typeof(CGameManager).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).ToList();
+        foreach (Type t in types.ToArray())
+            for (Type b = t.BaseType; b != null; b = b.BaseType)
+                if (b.IsGenericType && b.Assembly == t.Assembly && !types.Contains(b)) types.Add(b);
+        foreach (Type t in types)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+            if (t.TypeInitializer != null) RunStaticInitializer(t);
+        }
+    }
+
+    /// <summary>Runs a type's static initializer again (reflection alone will not run it twice).</summary>
+    static void RunStaticInitializer(Type t)
+    {
+        var method = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, t.TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        ((Action)method.CreateDelegate(typeof(Action)))();
+    }
+
+    protected static T Find<T>(string name) where T : Component => Engine.Find(name)?.GetComponent<T>();
+
+    public virtual void Dispose()
+    {
+        Engine.Quit();
+        Directory.Delete(SaveDir, true);
+    }
+}
