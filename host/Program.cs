@@ -71,7 +71,7 @@ static class Program
                 if (screen.gameObject.activeInHierarchy) ShowScreen(screen, sb);
         foreach (GameObject root in Engine.Roots.ToArray())
             foreach (AudioSource a in root.GetComponentsInChildren<AudioSource>())
-                if (a.isPlaying && a.clip != null) sb.AppendLine("sound: " + a.clip.name + (a.loop ? " (loop)" : ""));
+                if (a.clip != null) sb.AppendLine("sound: " + a.clip.name + (a.isPlaying ? " (playing)" : ""));
         sb.AppendLine("scene " + SceneManager.GetActiveScene().name + ":");
         foreach (GameObject root in Engine.Roots.ToArray())
             if (root.activeInHierarchy && root != canvas) Objects(root.transform, sb, 1);
@@ -99,7 +99,9 @@ static class Program
     static void Objects(Transform t, StringBuilder sb, int depth)
     {
         string[] own = t.GetComponents<Component>().Where(c => c.GetType().Namespace == null).Select(c => c.GetType().Name).ToArray();
-        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}] at {t.localPosition}");
+        // Plain children (markers, nodes) are named in braces after their object.
+        string[] plain = t.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.childCount == 0 && !c.GetComponents<Component>().Any(x => x.GetType().Namespace == null)).Select(c => c.name).ToArray();
+        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}] at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
         foreach (Transform child in t)
             if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth);
     }

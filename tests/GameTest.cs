@@ -21,9 +21,14 @@ public abstract class GameTest : IDisposable
         Restart();
     }
 
-    /// <summary>A new run of the player on the same save folder, up to the first frame of "Boot".</summary>
-    protected void Restart()
+    /// <summary>
+    /// A new run of the player on the same save folder (the last run quits first, saving as it
+    /// does), optionally with saved progress put in place, up to the first frame of "Boot".
+    /// </summary>
+    protected void Restart(string gameData = null)
     {
+        Engine.Quit();
+        if (gameData != null) File.WriteAllText(Path.Combine(SaveDir, "gamedata.json"), gameData);
         Engine.Reset(DataPath, SaveDir);
         ResetStatics();
         UnityEngine.Random.InitState(1);

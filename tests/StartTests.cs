@@ -68,9 +68,7 @@ public class StartTests : GameTest
         string save = Path.Combine(SaveDir, "gamedata.json");
         Assert.Contains("\"isPlayedStartVideo\":true", File.ReadAllText(save));
 
-        Engine.Quit();
-        File.WriteAllText(save, "{\"curPassedMaxMapId\":2,\"isPlayedStartVideo\":true}");
-        Restart();
+        Restart("{\"curPassedMaxMapId\":2,\"isPlayedStartVideo\":true}");
         Engine.Run(1);
         Assert.Null(Engine.Find("VideoUI(Clone)"));
         Assert.NotNull(Engine.Find("LoginUI(Clone)"));
