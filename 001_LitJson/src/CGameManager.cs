@@ -19,6 +19,11 @@ public class CGameManager : MonoSingleton<CGameManager> {
 
     void Start()
     {
+        if (Const.UpdateMode)
+        {
+            VersionManager.instance.Init();
+            VersionManager.instance.StartVersionUpdate();
+        }
         //先加载主界面所需资源
         MonoSingleton<LoadUIManager>.Instance.OnLoadSceneVirtual("Main", () => {
             Singleton<UIManager>.Instance.ShowUI<LoginUI>();

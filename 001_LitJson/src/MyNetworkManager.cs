@@ -9,6 +9,7 @@ public class MyNetworkManager : MonoSingleton<MyNetworkManager>
 
     void Update()
     {
+        WwwDownloader.instance.Update();
         // The count is read without the lock as a cheap check. The list itself is only touched
         // while locked.
         if (actions_.Count > 0)

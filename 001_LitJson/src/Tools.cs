@@ -268,10 +268,6 @@ public class Tools : MonoBehaviour
             {
                 path = path + "/";
             }
-            else if (path.StartsWith("/"))
-            {
-                path = path.Substring(1, path.Length - 1);
-            }
         }
         return path;
     }

@@ -127,6 +127,7 @@ public class Util : UtilCommon
                 return path;
             case RuntimePlatform.OSXEditor:
             case RuntimePlatform.IPhonePlayer:
+            case RuntimePlatform.LinuxPlayer:
                 return "file://" + path;
             case RuntimePlatform.WindowsEditor:
             case RuntimePlatform.WindowsPlayer:

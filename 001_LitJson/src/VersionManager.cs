@@ -38,6 +38,8 @@ public class VersionManager
             if (_instance == null)
             {
                 _instance = new VersionManager();
+                _instance.LUA_PATH = AssetRepertory.LUA_PATH;
+                _instance.LUA_LIST_URL = "lua_list.json";
             }
             return _instance;
         }
@@ -179,7 +181,16 @@ public class VersionManager
     //版本更新    
     private void VersionUpdate()
     {
-        DownloadRemoteLua();
+        ReadTextFromWwwAsync(VersionUpdateUrl(VERSION_URL), (taskId, www) =>
+        {
+            newVersion = FixVersion(www.text);
+            if (!string.IsNullOrEmpty(www.error) || !IsVersion(newVersion))
+            {
+                OnVersionUpdateFailed(VERSION_URL + "获取失败");
+                return;
+            }
+            DownloadRemoteLua();
+        });
     }
 
     //下载远程lua

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>
-    /// The request starts at construction on a background task; isDone turns true when it ends. A
+    /// A file:// request is done at construction; a server request runs on a background task and isDone turns true when it ends. A
     /// caller may poll isDone over frames, or read text, bytes or error at once, which waits for the
     /// request to finish.
     /// </summary>
@@ -29,7 +29,10 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
-            task = Task.Run(Fetch);
+            // A local file is read at once; a server request runs on a background task.
+            bool local = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase);
+            task = local ? Task.CompletedTask : Task.Run(Fetch);
+            if (local) Fetch();
         }
 
         public bool isDone => done;

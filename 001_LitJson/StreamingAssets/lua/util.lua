@@ -1,0 +1,2 @@
+-- hot update: a helper script
+return {}
