@@ -97,6 +97,8 @@ public class Battle : MonoBehaviour {
         isSleep_ = false;
 
         battleUI_ = UIManager.Instance.ShowUI<BattleUI>();
+        // The cutscene editor stays outside the screen stack, so it shows over BattleUI and stays through a cutscene.
+        if (CGameManager.Instance.isShowOperaEditor) UIManager.Instance.GetUI("OperaUI").gameObject.SetActive(true);
 
         CreateMap();
         SetCameraUpdateLimit();

@@ -54,7 +54,8 @@ public class OperaPlayer : Singleton<OperaPlayer> {
 		}
 		string filePath = "zEditorOnly/opera/script/" + opera_name + ".json";
 		string dat = Util.ReadAllTextFromStreamingAssets (filePath);
-		read_dat = JsonMapper.ToObject (dat);
+		// A missing file reads as "", which LitJson turns into an empty JsonData, not null.
+		read_dat = dat == "" ? null : JsonMapper.ToObject (dat);
 		if (read_dat == null) {
 			Debug.LogError ("文件不存在: " + filePath);
 			return;
@@ -145,7 +146,10 @@ public class OperaPlayer : Singleton<OperaPlayer> {
 		_playTrack [inode] = true;
 		if (nodeData ["child_list"].GetJsonType () == JsonType.Array) {
 			for (int i = 0; i < nodeData ["child_list"].Count; i++) {
-				PlayNode (int.Parse (nodeData ["child_list"] [i].ToString ()));
+				int child = int.Parse (nodeData ["child_list"] [i].ToString ());
+				// A child with several pre_nodes starts once, when the last of them has played.
+				if (Array.TrueForAll (read_dat [child] ["pre_nodes"].ToString ().Split (','), s => int.Parse (s) >= _playTrack.Count || _playTrack [int.Parse (s)]))
+					PlayNode (child);
 			}
 		}else if (CheckPlayEnd ()) {
 			EndPlay ();

@@ -42,12 +42,16 @@ public class OperaUI : BaseUI {
 		if (Singleton<OperaPlayer>.Instance.IsPlaying == true) {
 			return;
 		}
+		// A refused script (no file) leaves the node lists shown.
+		Singleton<OperaPlayer>.Instance.InitOpera (active_opera_filename);
+		if (Singleton<OperaPlayer>.Instance.readData == null) {
+			return;
+		}
 		transform.Find("ScrollView/Viewport/Content").gameObject.SetActive(false);
 		transform.Find("ScrollView/Scrollbar Vertical").gameObject.SetActive(false);
 		transform.Find("Panel").gameObject.SetActive(false);
 		// The file played is the one last picked with Reload, not the panel's nodes. canSkip is
 		// read from entry 0, since saving writes the same value into every entry.
-		Singleton<OperaPlayer>.Instance.InitOpera (active_opera_filename);
 		if(Singleton<OperaPlayer>.Instance.readData != null)
 		{
 			transform.Find ("SkipObj").gameObject.SetActive(bool.Parse(Singleton<OperaPlayer>.Instance.readData [0] ["canSkip"].ToString()));
@@ -55,6 +59,7 @@ public class OperaUI : BaseUI {
 		Singleton<OperaPlayer>.Instance.Play (()=>{
 			//还原默认设置
 			transform.Find("ScrollView/Viewport/Content").gameObject.SetActive(true);
+			transform.Find("Panel").gameObject.SetActive(true);
 			transform.Find ("SkipObj").gameObject.SetActive(false);
 		});
 	}

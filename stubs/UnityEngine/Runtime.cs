@@ -21,7 +21,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject root in Roots.ToArray()) DestroyNow(root);
+            // As on quit: the scene's objects first, then those kept by DontDestroyOnLoad.
+            foreach (GameObject root in Roots.OrderBy(r => r.persistent).ToArray()) DestroyNow(root);
             Roots.Clear(); Live.Clear(); coroutines.Clear(); toDestroy.Clear(); EndOfFrame.Clear();
         }
 
@@ -100,11 +101,12 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
+                // Parents first: an OnDestroy may still move its children away (back to a pool).
+                foreach (Component c in go.components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyComponent(c);
                 if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
                 Roots.Remove(go);
-                go.destroyed = true;
+                go.transform.destroyed = go.destroyed = true;
             }
             else if (obj is Component c) DestroyComponent(c);
             else obj.destroyed = true;

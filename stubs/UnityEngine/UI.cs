@@ -9,6 +9,7 @@
 //   Toggle: "m_IsOn". Slider: "m_MinValue", "m_MaxValue", "m_Value". InputField: "m_Text".
 //   Dropdown: "options" ([{"text": "..."}]), "captionText" ("#Label"), "m_Value".
 //   CanvasGroup: "alpha", "interactable", "blocksRaycasts".
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -210,6 +211,8 @@ namespace UnityEngine.UI
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         [SerializeField] string m_Text = "";
+        /// <summary>The Text that shows the entered text, kept in step with it.</summary>
+        public Text textComponent;
 
         /// <summary>The entered text (never null); a change invokes onValueChanged.</summary>
         public string text
@@ -221,6 +224,7 @@ namespace UnityEngine.UI
                 if (m_Text == input)
                     return;
                 m_Text = input;
+                if (textComponent != null) textComponent.text = input;
                 onValueChanged.Invoke(input);
             }
         }
@@ -229,6 +233,7 @@ namespace UnityEngine.UI
     public class Dropdown : Selectable
     {
         /// <summary>One entry of the list.</summary>
+        [Serializable]
         public class OptionData
         {
             public string text;
