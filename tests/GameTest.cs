@@ -70,6 +70,29 @@ public abstract class GameTest : IDisposable
         ((Action)method.CreateDelegate(typeof(Action)))();
     }
 
+    /// <summary>
+    /// A fresh start with the given progress, through login, the room and the map selection (the
+    /// current map set as a walk to its node leaves it), into the battle of that map.
+    /// </summary>
+    protected void EnterBattle(int mapId, int passedMaxMapId = 0)
+    {
+        Restart("{\"curPassedMaxMapId\":" + passedMaxMapId + ",\"isPlayedStartVideo\":true}");
+        Engine.Run(1);
+        Engine.Click("BtnEnter");
+        Engine.Click("BtnSingle");
+        Engine.Key(KeyCode.Return);
+        Engine.Run(2);
+        GameDataManager.Instance.curMapId = mapId;
+        Engine.Key(KeyCode.Return);
+        RunUntil(() => Battle.instance != null && Battle.instance.Players.Count > 0, 5);
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most the given seconds.</summary>
+    protected static void RunUntil(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
+    }
+
     protected static T Find<T>(string name) where T : Component => Engine.Find(name)?.GetComponent<T>();
 
     public virtual void Dispose()

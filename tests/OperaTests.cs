@@ -50,11 +50,6 @@ public class OperaTests : GameTest
         Assert.Equal("Battle", SceneManager.GetActiveScene().name);
     }
 
-    static void RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
-    }
-
     static void PickScript(OperaUI ui, string name)
     {
         Dropdown dropdown = ui.transform.Find("menu/Dropdown").GetComponent<Dropdown>();

@@ -925,6 +925,7 @@ aim_.recTrans_.localPosition.y + UnityEngine.Random.Range(-350, 350), 0);
             
 
         base.BeHit(damage, buttleEffect, derec, hitPos);
+        CheckShowAnswerQuestion();
     }
 
     //检查显示答题

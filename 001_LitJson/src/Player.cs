@@ -520,7 +520,7 @@ public class Player : Charater
         if (IsRide)
         {
             mount_.isMoveRight_ = false;
-            mount_.isMoveRight_ = false;
+            mount_.isMoveLeft_ = false;
         }
         MoveRight();
     }
