@@ -93,6 +93,9 @@ public abstract class GameTest : IDisposable
         for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
     }
 
+    /// <summary>Every active component of a type in the running game.</summary>
+    protected static T[] All<T>() => Engine.Roots.ToArray().SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
+
     protected static T Find<T>(string name) where T : Component => Engine.Find(name)?.GetComponent<T>();
 
     public virtual void Dispose()
