@@ -101,7 +101,8 @@ static class Program
         string[] own = t.GetComponents<Component>().Where(c => c.GetType().Namespace == null).Select(c => c.GetType().Name).ToArray();
         // Plain children (markers, nodes) are named in braces after their object.
         string[] plain = t.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.childCount == 0 && !c.GetComponents<Component>().Any(x => x.GetType().Namespace == null)).Select(c => c.name).ToArray();
-        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}] at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
+        string hp = t.GetComponent<Charater>() is Charater c ? $" hp {c.hp_}" : "";
+        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}]{hp} at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
         foreach (Transform child in t)
             if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth);
     }
