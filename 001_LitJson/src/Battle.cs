@@ -831,8 +831,8 @@ public class Battle : MonoBehaviour {
                 StartCoroutine(CreateBullet(data));
                 bulletDatas_.Add(data);
             }
-            // Answers are assigned by index from the start of bulletDatas_. This lines up with
-            // this skill's bullets only when the list held nothing before the skill fired.
+            // Answers go to the last entries of bulletDatas_, this skill's bullets just added;
+            // earlier entries are other skills' bullets still waiting to spawn.
             SetAnswers(qustionId);
         }
         else if (skillItem.type == 1)//召唤怪物
@@ -866,7 +866,7 @@ public class Battle : MonoBehaviour {
 
         for (int i = 0; i < answers.Length; i++)
         {
-            bulletDatas_[i].answerId = long.Parse(answers[i]);
+            bulletDatas_[bulletDatas_.Count - answers.Length + i].answerId = long.Parse(answers[i]);
         }
 
     }

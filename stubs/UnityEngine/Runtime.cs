@@ -148,7 +148,8 @@ namespace UnityEngine
                     c.started = true;
                     if (Call(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
                 }
-            Each(live, "FixedUpdate");
+            // One fixed step a frame, none while time stands still (timeScale 0), as in Unity.
+            if (Time.timeScale > 0) Each(live, "FixedUpdate");
             Each(live, "Update");
             foreach (Coroutine co in coroutines.ToArray())
                 if (!co.done && co.Ready()) co.Advance();
