@@ -90,7 +90,7 @@ static class Program
                 case Text t when t.text != "": sb.AppendLine($"    {path}: \"{t.text}\""); break;
                 case InputField f: sb.AppendLine($"    {path}: input \"{f.text}\""); break;
                 case Slider s: sb.AppendLine($"    {path}: slider {s.value:0.##}"); break;
-                case Image i when i.sprite != null: sb.AppendLine($"    {path}: image {i.sprite.name}"); break;
+                case Image i when i.sprite != null: sb.AppendLine($"    {path}: image {i.sprite.name}" + (i.fillAmount < 1 ? $" fill {i.fillAmount:0.##}" : "")); break;
                 case Button _: sb.AppendLine($"    {path}: button"); break;
             }
         }

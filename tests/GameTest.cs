@@ -100,7 +100,10 @@ public abstract class GameTest : IDisposable
 
     public virtual void Dispose()
     {
+        // The engine logs an exception in the game's code and goes on, as Unity does: none is expected.
+        string exception = Engine.Log.FirstOrDefault(l => l.StartsWith("Exception: "));
         Engine.Quit();
         Directory.Delete(SaveDir, true);
+        Xunit.Assert.Null(exception);
     }
 }

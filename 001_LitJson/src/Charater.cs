@@ -814,9 +814,10 @@ public class Charater : BaseObject
     private void AddHp(long itemId)
     {
         mapElementItem item = DataManager.Instance.GetMapElementItemByID(itemId);
-        // Healing is capped at the model's max hp. Example: hp 80, max 100, item adds 50, so addHp
-        // = 20 and hp becomes 100.
-        long addHp = hp_ + item.add_num > Data.hp ? Data.hp - hp_ : item.add_num;
+        // Healing is capped at the role's max hp (Data.hp is the hp carried into this map). Example:
+        // hp 80, max 100, item adds 50, so addHp = 20 and hp becomes 100.
+        long maxHp = DataManager.Instance.GetRoleItemByID(Data.Id).hp;
+        long addHp = hp_ + item.add_num > maxHp ? maxHp - hp_ : item.add_num;
         hp_ += addHp;
         Battle.instance.CreateHpDown((int)addHp, recTrans_.position);
         EventManager.Send<BaseObject, long>("addHp", this, addHp);

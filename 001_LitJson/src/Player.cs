@@ -278,7 +278,7 @@ public class Player : Charater
         {
             OnBtnJumpClick();
         }
-        if (Input.GetKeyDown(KeyCode.X))
+        if (Input.GetKeyDown(KeyCode.X) && !isChangedBody_)
         {
             Attack(item_.skill_attack);
         }
