@@ -58,7 +58,7 @@ public class Player : Charater
                 ReleaveChangeBody();
             }
         }
-        // In any game type other than the default, only the local player's object reads keys and
+        // In any game type other than offline, only the local player's object reads keys and
         // advances its combo timers.
         if (MonoSingleton<CGameManager>.Instance.CGameType != GameType.OFFLINE)
         {
