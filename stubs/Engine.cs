@@ -77,7 +77,7 @@ public static class Engine
     {
         GameObject go = Find(nameOrPath);
         if (go == null) return false;
-        var data = new PointerEventData(EventSystem.current) { position = go.transform.position, pressPosition = go.transform.position };
+        var data = new PointerEventData(EventSystem.current) { position = go.transform.position };
         Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
         Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));

@@ -41,7 +41,6 @@ namespace UnityEngine
         [SerializeField] AnimationClip[] clips = new AnimationClip[0];
 
         Dictionary<string, bool> bools;
-        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         RuntimeAnimatorController controller;
 
         Dictionary<string, bool> Bools
@@ -79,11 +78,8 @@ namespace UnityEngine
 
         public bool GetBool(string name) => name != null && Bools.TryGetValue(name, out bool v) && v;
 
-        public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-
-        /// <summary>Layer 0 has weight 1 and other layers 0 until set.</summary>
-        public float GetLayerWeight(int layerIndex) =>
-            layerWeights.TryGetValue(layerIndex, out float w) ? w : (layerIndex == 0 ? 1f : 0f);
+        /// <summary>Nothing is drawn, so a layer's weight changes nothing here.</summary>
+        public void SetLayerWeight(int layerIndex, float weight) { }
 
         /// <summary>Advances the animator by deltaTime; there is no animation to advance here.</summary>
         public void Update(float deltaTime) { }

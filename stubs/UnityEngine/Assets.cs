@@ -26,7 +26,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public bool LoadImage(byte[] data) => data != null;
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
     }
@@ -42,8 +41,6 @@ namespace UnityEngine
         public float length;
     }
     public class Font : Object { }
-    public class Material : Object { }
-    public class Shader : Object { }
 
     public static class Resources
     {
@@ -71,14 +68,13 @@ namespace UnityEngine
             // Art is missing: a blank placeholder of the asked type (an untyped load under a sound
             // folder is a clip, any other untyped art load a sprite).
             if (type == typeof(Object)) type = !path.StartsWith("Art/") ? null : path.Contains("Sound") ? typeof(AudioClip) : typeof(Sprite);
-            if (type == null || !(typeof(Sprite).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Font).IsAssignableFrom(type) || typeof(Material).IsAssignableFrom(type)))
+            if (type == null || !(typeof(Sprite).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Font).IsAssignableFrom(type)))
                 return null;
             Object art = type == typeof(Texture2D) || type == typeof(Texture) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type);
             art.name = Path.GetFileName(path);
             return art;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true, progress = 1 };
         internal static void Reset() => prefabs.Clear();
     }

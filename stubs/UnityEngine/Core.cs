@@ -51,13 +51,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false);
         public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, parent, false);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Clone(original, parent, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Cloner.Clone(original, null, false);
-            Transform t = (o as GameObject)?.transform ?? (o as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, worldPositionStays);
@@ -102,7 +95,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => !isAsset && !destroyed && m_Active && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -157,15 +149,6 @@ namespace UnityEngine
             list.AddRange(go.components.Where(c => !c.destroyed).OfType<T>());
             foreach (Transform child in go.m_Transform.children.ToArray()) Collect(child.gameObject, includeInactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
 
         /// <summary>Finds an active object by name, or by a "a/b" path from a root.</summary>
         public static GameObject Find(string name)
@@ -208,14 +191,12 @@ namespace UnityEngine
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         internal override string GetName() => m_GameObject != null ? m_GameObject.name : base.GetName();
         internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.name = value; else base.SetName(value); }
-        public bool CompareTag(string t) => m_GameObject.tag == t;
 
         public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component
@@ -245,18 +226,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Player.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => Player.StopCoroutines(this, c => c.routine == routine);
         public void StopAllCoroutines() => Player.StopCoroutines(this, c => true);
-
-        /// <summary>Calls the named method after time seconds of scaled time.</summary>
-        public void Invoke(string methodName, float time) => Player.StartCoroutine(this, Invoked(methodName, time), methodName);
-        IEnumerator Invoked(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Player.Call(this, methodName);
-        }
-        public void CancelInvoke() => Player.StopCoroutines(this, c => c.invokeName != null);
-        public void CancelInvoke(string methodName) => Player.StopCoroutines(this, c => c.invokeName == methodName);
-        public bool IsInvoking(string methodName) => Player.HasCoroutine(this, c => c.invokeName == methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -341,19 +310,13 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.children.IndexOf(this);
-        public void SetSiblingIndex(int index)
+        public void SetAsFirstSibling() => MoveTo(0);
+        public void SetAsLastSibling() => MoveTo(int.MaxValue);
+        void MoveTo(int index)
         {
             if (m_Parent == null) return;
             m_Parent.children.Remove(this);
-            m_Parent.children.Insert(Math.Max(0, Math.Min(index, m_Parent.children.Count)), this);
-        }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
+            m_Parent.children.Insert(Math.Min(index, m_Parent.children.Count), this);
         }
     }
 
@@ -362,7 +325,6 @@ namespace UnityEngine
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100, 100);
         [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
         public Vector2 anchoredPosition
         {
             get => localPosition;
@@ -388,15 +350,4 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string item) { } }
 }

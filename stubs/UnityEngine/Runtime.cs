@@ -122,9 +122,9 @@ namespace UnityEngine
             Live.Remove(c);
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string invokeName = null)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner, routine = routine, invokeName = invokeName };
+            var co = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(co);
             co.Advance();
             return co;
@@ -133,8 +133,6 @@ namespace UnityEngine
         {
             foreach (Coroutine co in coroutines.Where(c => c.owner == (object)owner && which(c)).ToList()) co.Stop();
         }
-        internal static bool HasCoroutine(Component owner, Func<Coroutine, bool> which) =>
-            coroutines.Any(c => !c.done && c.owner == (object)owner && which(c));
 
         /// <summary>One frame: Start, FixedUpdate, Update, coroutines, LateUpdate, then the end of frame.</summary>
         internal static void Frame()
@@ -170,7 +168,6 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : YieldInstruction { public virtual bool keepWaiting => false; }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
@@ -182,19 +179,11 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public sealed class WaitUntil : YieldInstruction
-    {
-        internal readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal Component owner;
         internal IEnumerator routine;
-        internal string invokeName;
         internal bool done;
         object waitFor;
         float resumeAt;
@@ -210,8 +199,6 @@ namespace UnityEngine
                 case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= resumeAt;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine co: return co.done;
-                case WaitUntil w: return w.predicate();
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
@@ -278,16 +265,10 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static readonly List<(KeyCode key, bool press)> pending = new List<(KeyCode, bool)>();
-        public static Vector3 mousePosition;
-        public static bool anyKeyDown => down.Count > 0;
-        public static bool anyKey => held.Count > 0;
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
 
         /// <summary>A press or release fed by the host or a test; it takes effect at the next frame.</summary>
         internal static void Feed(KeyCode key, bool press) => pending.Add((key, press));
@@ -304,8 +285,6 @@ namespace UnityEngine
         internal static void Reset() { held.Clear(); down.Clear(); up.Clear(); pending.Clear(); }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
         /// <summary>Every line logged, for the host and the tests.</summary>
@@ -319,16 +298,11 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) { errorCount++; Write("Error: ", message); }
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) { errorCount++; Write("Exception: ", exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public enum RuntimePlatform
@@ -343,20 +317,11 @@ namespace UnityEngine
         public static string persistentDataPath = "";
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static string version = "1.0";
-        public static int targetFrameRate = -1;
-        public static bool runInBackground;
-        public static void Quit() => Debug.Log("Application.Quit");
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
     public static class Screen
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static int sleepTimeout;
     }
 }

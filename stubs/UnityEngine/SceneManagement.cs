@@ -10,15 +10,11 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public bool IsValid() => name != null;
-        public GameObject[] GetRootGameObjects() => Player.Roots.Where(r => !r.persistent).ToArray();
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         static Scene active;
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => active;
 
         /// <summary>Loads at the end of the current frame, as Unity loads it before the next.</summary>
@@ -51,7 +47,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject root in Player.Roots.Where(r => !r.persistent).ToArray()) Player.DestroyNow(root);
             active = new Scene { name = sceneName };
             Prefab.Build(File.ReadAllText(file), false);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
     }
 }
