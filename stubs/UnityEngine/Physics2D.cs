@@ -76,7 +76,6 @@ namespace UnityEngine
         static readonly List<Collider2D> colliders = new List<Collider2D>();
         static readonly HashSet<Collider2D> registered = new HashSet<Collider2D>(ReferenceEqualityComparer.Instance);
         static readonly List<Contact> contacts = new List<Contact>();
-        static readonly Dictionary<(Type, string), MethodInfo> handlers = new Dictionary<(Type, string), MethodInfo>();
         static TriggerStepper stepper;
 
         internal static void Register(Collider2D c)
@@ -158,21 +157,13 @@ namespace UnityEngine
             foreach (Behaviour b in to.gameObject.GetComponents<Behaviour>())
             {
                 if (b == null) continue;
-                MethodInfo m = Handler(b.GetType(), message);
+                MethodInfo m = Player.Message(b.GetType(), message, typeof(Collider2D));
                 if (m == null) continue;
                 try { m.Invoke(b, new object[] { other }); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
         }
 
-        static MethodInfo Handler(Type type, string name)
-        {
-            if (handlers.TryGetValue((type, name), out MethodInfo m)) return m;
-            for (Type t = type; m == null && t != null && t != typeof(Behaviour); t = t.BaseType)
-                m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, new[] { typeof(Collider2D) }, null);
-            return handlers[(type, name)] = m;
-        }
     }
 
     /// <summary>The hidden, scene-independent object whose FixedUpdate runs the trigger step.</summary>

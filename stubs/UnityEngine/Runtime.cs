@@ -26,11 +26,12 @@ namespace UnityEngine
             Roots.Clear(); Live.Clear(); coroutines.Clear(); toDestroy.Clear(); EndOfFrame.Clear();
         }
 
-        static MethodInfo Message(Type type, string name)
+        /// <summary>The most derived method of that name (public or not) taking these parameters, if any.</summary>
+        internal static MethodInfo Message(Type type, string name, params Type[] parameters)
         {
             if (messages.TryGetValue((type, name), out MethodInfo m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(Component); t = t.BaseType)
-                m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
             return messages[(type, name)] = m;
         }
 
