@@ -12,20 +12,8 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum Ease
-    {
-        Unset, Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart,
-        InQuint, OutQuint, InOutQuint,
-        InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic,
-        InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
-    }
+    /// <summary>The eases the game names; Unset is the default, OutQuad.</summary>
+    public enum Ease { Unset, Linear, InSine, OutQuad, InCubic, OutCubic, InQuart }
 
     /// <summary>
     /// One running animation. It is queued when created, reads its start value on its first
@@ -202,74 +190,15 @@ namespace DG.Tweening.Core
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InSine: return 1 - Cos(t * Pi / 2);
-                case Ease.OutSine: return Sin(t * Pi / 2);
-                case Ease.InOutSine: return -(Cos(Pi * t) - 1) / 2;
-                case Ease.InQuad: return In(t, 2);
-                case Ease.Unset:
-                case Ease.OutQuad: return Out(t, 2);
-                case Ease.InOutQuad: return InOut(t, 2);
-                case Ease.InCubic: return In(t, 3);
-                case Ease.OutCubic: return Out(t, 3);
-                case Ease.InOutCubic: return InOut(t, 3);
-                case Ease.InQuart: return In(t, 4);
-                case Ease.OutQuart: return Out(t, 4);
-                case Ease.InOutQuart: return InOut(t, 4);
-                case Ease.InQuint: return In(t, 5);
-                case Ease.OutQuint: return Out(t, 5);
-                case Ease.InOutQuint: return InOut(t, 5);
-                case Ease.InExpo: return t <= 0 ? 0 : Pow(2, 10 * t - 10);
-                case Ease.OutExpo: return t >= 1 ? 1 : 1 - Pow(2, -10 * t);
-                case Ease.InOutExpo:
-                    if (t <= 0 || t >= 1) return t <= 0 ? 0 : 1;
-                    return t < 0.5f ? Pow(2, 20 * t - 10) / 2 : (2 - Pow(2, -20 * t + 10)) / 2;
-                case Ease.InCirc: return 1 - (float)Math.Sqrt(1 - t * t);
-                case Ease.OutCirc: return (float)Math.Sqrt(1 - (t - 1) * (t - 1));
-                case Ease.InOutCirc:
-                    return t < 0.5f ? (1 - (float)Math.Sqrt(1 - 4 * t * t)) / 2
-                                    : ((float)Math.Sqrt(1 - (2 - 2 * t) * (2 - 2 * t)) + 1) / 2;
-                case Ease.InElastic:
-                    if (t <= 0 || t >= 1) return t <= 0 ? 0 : 1;
-                    return -Pow(2, 10 * t - 10) * Sin((10 * t - 10.75f) * 2 * Pi / 3);
-                case Ease.OutElastic:
-                    if (t <= 0 || t >= 1) return t <= 0 ? 0 : 1;
-                    return Pow(2, -10 * t) * Sin((10 * t - 0.75f) * 2 * Pi / 3) + 1;
-                case Ease.InOutElastic:
-                    if (t <= 0 || t >= 1) return t <= 0 ? 0 : 1;
-                    return t < 0.5f ? -(Pow(2, 20 * t - 10) * Sin((20 * t - 11.125f) * 2 * Pi / 4.5f)) / 2
-                                    : Pow(2, -20 * t + 10) * Sin((20 * t - 11.125f) * 2 * Pi / 4.5f) / 2 + 1;
-                case Ease.InBack: return BackIn(t);
-                case Ease.OutBack: return 1 - BackIn(1 - t);
-                case Ease.InOutBack: return t < 0.5f ? BackIn(2 * t) / 2 : 1 - BackIn(2 - 2 * t) / 2;
-                case Ease.InBounce: return 1 - BounceOut(1 - t);
-                case Ease.OutBounce: return BounceOut(t);
-                case Ease.InOutBounce: return t < 0.5f ? (1 - BounceOut(1 - 2 * t)) / 2 : (1 + BounceOut(2 * t - 1)) / 2;
-                default: return Out(t, 2);
+                case Ease.InSine: return 1 - (float)Math.Cos(t * Pi / 2);
+                case Ease.InCubic: return Pow(t, 3);
+                case Ease.OutCubic: return 1 - Pow(1 - t, 3);
+                case Ease.InQuart: return Pow(t, 4);
+                default: return 1 - Pow(1 - t, 2);
             }
         }
 
-        static float Sin(float f) => (float)Math.Sin(f);
-        static float Cos(float f) => (float)Math.Cos(f);
         static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        static float In(float t, int p) => Pow(t, p);
-        static float Out(float t, int p) => 1 - Pow(1 - t, p);
-        static float InOut(float t, int p) => t < 0.5f ? Pow(2, p - 1) * Pow(t, p) : 1 - Pow(2 - 2 * t, p) / 2;
-
-        static float BackIn(float t)
-        {
-            const float s = 1.70158f;
-            return (s + 1) * t * t * t - s * t * t;
-        }
-
-        static float BounceOut(float t)
-        {
-            const float n = 7.5625f, d = 2.75f;
-            if (t < 1 / d) return n * t * t;
-            if (t < 2 / d) { t -= 1.5f / d; return n * t * t + 0.75f; }
-            if (t < 2.5f / d) { t -= 2.25f / d; return n * t * t + 0.9375f; }
-            t -= 2.625f / d;
-            return n * t * t + 0.984375f;
-        }
     }
 }
 
