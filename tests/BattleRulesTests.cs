@@ -65,6 +65,16 @@ public class BattleRulesTests : GameTest
     }
 
     [Fact]
+    public void XWithAGrabbedEnemyThrowsItAndLeavesNoneHeld()
+    {
+        Monster m = KnockDownAndGrab();
+        Engine.Key(KeyCode.X);
+        Engine.Run(2);
+        Assert.False(m.IsBeHandUp);
+        Assert.True(m.BeHitFly || m.hp_ < 60 - 12 - 12);
+    }
+
+    [Fact]
     public void AHitOnTheCarrierDropsTheEnemy()
     {
         Monster m = KnockDownAndGrab();
@@ -100,10 +110,30 @@ public class BattleRulesTests : GameTest
         Assert.Equal(At(mount).x, At(P).x);
         Engine.Key(KeyCode.A);
         Assert.True(mount.IsAttack);
-        Engine.Run(0.5f);
+        Engine.Run(1.1f);
         Engine.Key(KeyCode.Space);
         Assert.False(P.IsRide);
         Assert.Null(mount.Master);
+    }
+
+    [Fact]
+    public void APlayerNextToAMountedMonsterCanActBetweenItsHits()
+    {
+        EnterBattle(2);
+        Monster rider = All<Monster>().First(m => m.IsRide);
+        foreach (Monster m in All<Monster>()) m.IsSleep = m != rider;
+        RunUntil(() => P.hp_ < 200, 10);
+        // Each hit after the first must come after a frame in which the player could act again.
+        long hp = P.hp_;
+        int hits = 0;
+        bool freed = false;
+        for (int i = 0; i < 4 * 60; i++)
+        {
+            Engine.Step();
+            if (P.hp_ < hp) { Assert.True(freed); hits++; freed = false; hp = P.hp_; }
+            freed |= P.CanMotion();
+        }
+        Assert.True(hits > 1);
     }
 
     [Fact]

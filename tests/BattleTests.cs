@@ -115,16 +115,22 @@ public class BattleTests : GameTest
     [Fact]
     public void FinishingAMapSavesTheProgressAndLoadsTheNextWithTheHpKept()
     {
-        EnterBattle(7, 6);
+        // Map 1's monsters go back to the pool; map 2 seats one of them on a horse made that frame.
+        EnterBattle(1);
+        RunUntil(() => !OperaPlayer.Instance.IsPlaying, 15);
         Player.BeHit(30, 0, Derection.left, Player.transform.position);
-        long hp = Player.hp_;
-        foreach (Monster m in Monsters) Kill(m);
-        Hold(KeyCode.RightArrow, () => GameDataManager.Instance.curMapId == 8, 10);
+        long hp = 0;
+        for (int room = 0; room < 2; room++)
+        {
+            while (Monsters.Length > 0) { foreach (Monster m in Monsters) Kill(m); Engine.Run(3); }
+            hp = Player.hp_;
+            Hold(KeyCode.RightArrow, () => Battle.roomId > room || GameDataManager.Instance.curMapId == 2, 15);
+        }
         RunUntil(() => Battle != null && Battle.Players.Count > 0, 5);
-        Assert.Equal(8, GameDataManager.Instance.curMapId);
+        Assert.Equal(2, GameDataManager.Instance.curMapId);
         Assert.Equal(hp, Player.hp_);
-        Assert.Contains("\"curPassedMaxMapId\":7", File.ReadAllText(Path.Combine(SaveDir, "gamedata.json")));
-        Assert.Contains(8L, GameDataManager.Instance.unLockMapIdList_);
+        Assert.Contains("\"curPassedMaxMapId\":1", File.ReadAllText(Path.Combine(SaveDir, "gamedata.json")));
+        Assert.Contains(2L, GameDataManager.Instance.unLockMapIdList_);
     }
 
     [Fact]

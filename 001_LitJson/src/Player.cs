@@ -280,7 +280,7 @@ public class Player : Charater
         }
         if (Input.GetKeyDown(KeyCode.X) && !isChangedBody_)
         {
-            Attack(item_.skill_attack);
+            Attack(isHandUpEnemy_ ? item_.skill_handup_attackA : item_.skill_attack);
         }
         if (Input.GetKeyDown(KeyCode.A))
         {

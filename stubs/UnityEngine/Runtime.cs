@@ -140,13 +140,18 @@ namespace UnityEngine
         {
             Time.Advance();
             Input.BeginFrame();
+            // Those made by a Start are started too, before this frame's updates, as in Unity.
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (Component c in Live.ToArray())
+                    if (!c.started && !c.destroyed && c is Behaviour b && b.isActiveAndEnabled)
+                    {
+                        c.started = any = true;
+                        if (Call(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
+                    }
+            }
             Component[] live = Live.ToArray();
-            foreach (Component c in live)
-                if (!c.started && !c.destroyed && c is Behaviour b && b.isActiveAndEnabled)
-                {
-                    c.started = true;
-                    if (Call(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
-                }
             // One fixed step a frame, none while time stands still (timeScale 0), as in Unity.
             if (Time.timeScale > 0) Each(live, "FixedUpdate");
             Each(live, "Update");
