@@ -1,6 +1,6 @@
 // The start: what the Unity player does here. Loads scene "Boot", then reads commands from standard
-// input, one a line: wait <seconds>, key <KeyCode> [seconds], click <name or path>,
-// type <name> <text>, show, quit.
+// input, one a line: wait <seconds>, key <KeyCode> [seconds], click <name or path> [seconds],
+// drag <name> <dx> <dy> <seconds>, type <name> <text or option>, show, quit.
 using System;
 using System.IO;
 using System.Linq;
@@ -29,27 +29,46 @@ static class Program
             string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
-            switch (w[0])
-            {
-                case "wait": Engine.Run(float.Parse(w[1])); break;
-                case "key":
-                    if (Enum.TryParse(w[1], out KeyCode key)) Engine.Key(key, w.Length > 2 ? float.Parse(w[2]) : 0);
-                    else Console.WriteLine("no key " + w[1]);
-                    break;
-                case "click":
-                    if (!Engine.Click(line.Trim().Substring(6))) Console.WriteLine("nothing active named " + line.Trim().Substring(6));
-                    Engine.Step();
-                    break;
-                case "type":
-                    if (w.Length < 3 || !Engine.Type(w[1], w[2])) Console.WriteLine("no input field " + (w.Length > 1 ? w[1] : ""));
-                    Engine.Step();
-                    break;
-                case "show": Show(); break;
-                case "quit": Engine.Quit(); return;
-                default: Console.WriteLine("commands: wait <seconds> | key <KeyCode> [seconds] | click <name> | type <name> <text> | show | quit"); break;
-            }
+            try { Command(line.Trim(), w); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException) { Console.WriteLine(Usage); }
+            if (w[0] == "quit") return;
         }
         Engine.Quit();
+    }
+
+    const string Usage = "commands: wait <seconds> | key <KeyCode> [seconds] | click <name> [seconds] | drag <name> <dx> <dy> <seconds> | type <name> <text> | show | quit";
+
+    static void Command(string line, string[] w)
+    {
+        switch (w[0])
+        {
+            case "wait": Engine.Run(float.Parse(w[1])); break;
+            case "key":
+                if (Enum.TryParse(w[1], out KeyCode key)) Engine.Key(key, w.Length > 2 ? float.Parse(w[2]) : 0);
+                else Console.WriteLine("no key " + w[1]);
+                break;
+            case "click":
+                // A name may hold spaces; a number after it is how long the pointer is held.
+                string name = line.Substring(6);
+                int space = name.LastIndexOf(' ');
+                float held = 0;
+                if (space > 0 && float.TryParse(name.Substring(space + 1), out held)) name = name.Substring(0, space);
+                if (!Engine.Click(name, held)) Console.WriteLine("nothing active named " + name);
+                Engine.Step();
+                break;
+            case "drag":
+                string[] d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (!Engine.Drag(d[1], new Vector2(float.Parse(d[2]), float.Parse(d[3])), float.Parse(d[4]))) Console.WriteLine("nothing active named " + d[1]);
+                Engine.Step();
+                break;
+            case "type":
+                if (w.Length < 3 || !Engine.Type(w[1], w[2])) Console.WriteLine("no input field or option " + (w.Length > 1 ? w[1] : ""));
+                Engine.Step();
+                break;
+            case "show": Show(); break;
+            case "quit": Engine.Quit(); break;
+            default: Console.WriteLine(Usage); break;
+        }
     }
 
     static string FindGameFolder()
@@ -102,8 +121,25 @@ static class Program
         // Plain children (markers, nodes) are named in braces after their object.
         string[] plain = t.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.childCount == 0 && !c.GetComponents<Component>().Any(x => x.GetType().Namespace == null)).Select(c => c.name).ToArray();
         string hp = t.GetComponent<Charater>() is Charater c ? $" hp {c.hp_}" : "";
-        if (own.Length > 0) sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}]{hp} at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
+        if (own.Length > 0)
+        {
+            sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}]{hp} at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
+            // The picture a sprite shows (a question, an answer) and a text (a floating number) under the object.
+            foreach (Component part in t.GetComponentsInChildren<Component>().Where(p => p.transform != t && Owner(p.transform) == t))
+            {
+                string at = $"{new string(' ', depth * 2 + 2)}{Engine.PathOf(part.gameObject).Substring(Engine.PathOf(t.gameObject).Length + 1)}: ";
+                if (part is SpriteRenderer r && r.sprite != null) sb.AppendLine(at + "sprite " + r.sprite.name);
+                if (part is Text x && x.text != "") sb.AppendLine(at + $"\"{x.text}\"");
+            }
+        }
         foreach (Transform child in t)
             if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth);
+    }
+
+    /// <summary>The nearest object, this one or above, that holds one of the game's own components.</summary>
+    static Transform Owner(Transform t)
+    {
+        while (t != null && !t.GetComponents<Component>().Any(c => c.GetType().Namespace == null)) t = t.parent;
+        return t;
     }
 }

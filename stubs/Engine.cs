@@ -1,5 +1,5 @@
 // The host's and the tests' handle on the stand-in engine (no Unity counterpart): start from a known
-// state, load a scene, run frames, press keys, click and type into the active objects.
+// state, load a scene, run frames, press keys, click, drag and type into the active objects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,15 +72,33 @@ public static class Engine
     }
     public static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
-    /// <summary>Pointer down, up and click on the object, each going to the nearest handler above it.</summary>
-    public static bool Click(string nameOrPath)
+    /// <summary>
+    /// Pointer down, up and click on the object, each going to the nearest handler above it; the
+    /// pointer is held down for the given seconds, with frames running, before it is released.
+    /// </summary>
+    public static bool Click(string nameOrPath, float seconds = 0)
     {
         GameObject go = Find(nameOrPath);
         if (go == null) return false;
         var data = new PointerEventData(EventSystem.current) { position = go.transform.position };
         Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+        if (seconds > 0) Run(seconds);
         Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+        return true;
+    }
+
+    /// <summary>Presses on the object, drags the pointer by the offset, holds it there for the given seconds, releases it.</summary>
+    public static bool Drag(string nameOrPath, Vector2 offset, float seconds)
+    {
+        GameObject go = Find(nameOrPath);
+        if (go == null) return false;
+        var data = new PointerEventData(EventSystem.current) { position = go.transform.position };
+        Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+        data.position += offset;
+        Send<IDragHandler>(go, h => h.OnDrag(data));
+        Run(seconds);
+        Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         return true;
     }
     static void Send<T>(GameObject go, Action<T> call)
@@ -94,10 +112,20 @@ public static class Engine
         }
     }
 
-    /// <summary>Sets the text of the InputField on (or under) the named object.</summary>
+    /// <summary>
+    /// Sets the text of the InputField on (or under) the named object; on a Dropdown, picks the
+    /// option with that text as a user's pick does.
+    /// </summary>
     public static bool Type(string nameOrPath, string text)
     {
-        InputField field = Find(nameOrPath)?.GetComponentInChildren<InputField>();
+        GameObject go = Find(nameOrPath);
+        if (go?.GetComponent<Dropdown>() is Dropdown dropdown)
+        {
+            int index = dropdown.options.FindIndex(o => o.text == text);
+            if (index >= 0) dropdown.value = index;
+            return index >= 0;
+        }
+        InputField field = go?.GetComponentInChildren<InputField>();
         if (field == null) return false;
         field.text = text;
         return true;

@@ -40,7 +40,7 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void KeysMoveThePlayerWithinTheRoadAndRoomLimitsAndAJumpLands()
+    public void KeysAndTheStickMoveThePlayerWithinTheRoadAndRoomLimitsAndAJumpLands()
     {
         EnterBattle(7);
         Engine.Key(KeyCode.RightArrow, 0.5f);
@@ -59,6 +59,11 @@ public class BattleTests : GameTest
         Engine.Run(1.5f);
         Assert.Equal(0, body.localPosition.y);
         Assert.False(Player.IsJumpDown);
+
+        // A drag on BattleUI's stick moves the player as the arrow keys do.
+        float x = At.x;
+        Engine.Drag("Joystick/Stick", new Vector2(100, 0), 0.5f);
+        Assert.InRange(At.x - x, 230, 270);
     }
 
     [Fact]

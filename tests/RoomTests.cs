@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -71,11 +70,8 @@ public class RoomTests : GameTest
 
         // Once map 2 is open, SelectMapUI's right arrow held down walks there in 0.5 s.
         map.nodes[1].SetLock(false);
-        GameObject right = Engine.Find("BtnRight");
-        UIEventListener.Get(right).OnPointerDown(new PointerEventData(null));
-        Engine.Step();
-        UIEventListener.Get(right).OnPointerUp(new PointerEventData(null));
-        Engine.Run(0.6f);
+        Engine.Click("BtnRight", 0.1f);
+        Engine.Run(0.5f);
         Assert.Equal(2, map.CurNode.mapId);
         Assert.Equal(2, GameDataManager.Instance.curMapId);
         Assert.Equal(map.nodes[1].transform.localPosition.x, role.localPosition.x);

@@ -1,5 +1,5 @@
 // Stand-in for Unity's prefab and scene serialization and for Object.Instantiate's copy: builds
-// GameObject trees from the plain JSON view files under Resources (the format is in shared/design.md)
+// GameObject trees from the plain JSON view files under Resources (the format is in the README)
 // and deep-copies trees with their serialized fields, remapping references inside the copied tree.
 using System;
 using System.Collections;
