@@ -29,9 +29,9 @@ static class Program
             string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
+            if (w[0] == "quit") break;
             try { Command(line.Trim(), w); }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException) { Console.WriteLine(Usage); }
-            if (w[0] == "quit") return;
         }
         Engine.Quit();
     }
@@ -66,7 +66,6 @@ static class Program
                 Engine.Step();
                 break;
             case "show": Show(); break;
-            case "quit": Engine.Quit(); break;
             default: Console.WriteLine(Usage); break;
         }
     }
@@ -115,31 +114,29 @@ static class Program
         }
     }
 
-    static void Objects(Transform t, StringBuilder sb, int depth)
+    /// <summary>The names of the game's own components on the object.</summary>
+    static string[] Own(Transform t) => t.GetComponents<Component>().Where(c => c.GetType().Namespace == null).Select(c => c.GetType().Name).ToArray();
+
+    /// <summary>Objects holding the game's own components, each with what it shows below it (owner: the nearest such object above).</summary>
+    static void Objects(Transform t, StringBuilder sb, int depth, Transform owner = null)
     {
-        string[] own = t.GetComponents<Component>().Where(c => c.GetType().Namespace == null).Select(c => c.GetType().Name).ToArray();
+        string[] own = Own(t);
         // Plain children (markers, nodes) are named in braces after their object.
-        string[] plain = t.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.childCount == 0 && !c.GetComponents<Component>().Any(x => x.GetType().Namespace == null)).Select(c => c.name).ToArray();
+        string[] plain = t.Cast<Transform>().Where(c => c.gameObject.activeSelf && c.childCount == 0 && Own(c).Length == 0).Select(c => c.name).ToArray();
         string hp = t.GetComponent<Charater>() is Charater c ? $" hp {c.hp_}" : "";
         if (own.Length > 0)
         {
             sb.AppendLine($"{new string(' ', depth * 2)}{t.name} [{string.Join(", ", own)}]{hp} at {t.localPosition}" + (plain.Length > 0 ? " {" + string.Join(", ", plain) + "}" : ""));
-            // The picture a sprite shows (a question, an answer) and a text (a floating number) under the object.
-            foreach (Component part in t.GetComponentsInChildren<Component>().Where(p => p.transform != t && Owner(p.transform) == t))
-            {
-                string at = $"{new string(' ', depth * 2 + 2)}{Engine.PathOf(part.gameObject).Substring(Engine.PathOf(t.gameObject).Length + 1)}: ";
-                if (part is SpriteRenderer r && r.sprite != null) sb.AppendLine(at + "sprite " + r.sprite.name);
-                if (part is Text x && x.text != "") sb.AppendLine(at + $"\"{x.text}\"");
-            }
+            owner = t;
+        }
+        else if (owner != null)
+        {
+            // The picture a sprite shows (a question, an answer) and a text (a floating number) under the owner.
+            string at = $"{new string(' ', depth * 2)}{Engine.PathOf(t.gameObject).Substring(Engine.PathOf(owner.gameObject).Length + 1)}: ";
+            if (t.GetComponent<SpriteRenderer>() is SpriteRenderer r && r.sprite != null) sb.AppendLine(at + "sprite " + r.sprite.name);
+            if (t.GetComponent<Text>() is Text x && x.text != "") sb.AppendLine(at + $"\"{x.text}\"");
         }
         foreach (Transform child in t)
-            if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth);
-    }
-
-    /// <summary>The nearest object, this one or above, that holds one of the game's own components.</summary>
-    static Transform Owner(Transform t)
-    {
-        while (t != null && !t.GetComponents<Component>().Any(c => c.GetType().Namespace == null)) t = t.parent;
-        return t;
+            if (child.gameObject.activeSelf) Objects(child, sb, own.Length > 0 ? depth + 1 : depth, owner);
     }
 }
