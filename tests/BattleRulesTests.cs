@@ -28,8 +28,8 @@ public class BattleRulesTests : GameTest
         Engine.Step();
     }
 
-    /// <summary>Map 7's walker in front of the player, kicked and swept down (S, S), then grabbed (A).</summary>
-    Monster KnockDownAndGrab()
+    /// <summary>Map 7's walker in front of the player, kicked and swept down (S, S).</summary>
+    Monster KnockDown()
     {
         EnterBattle(7);
         Monster m = M(1);
@@ -39,6 +39,13 @@ public class BattleRulesTests : GameTest
         Engine.Key(KeyCode.S);
         Engine.Run(0.55f);
         Assert.True(m.IsFallDown);
+        return m;
+    }
+
+    /// <summary>The knocked-down walker grabbed (A).</summary>
+    Monster KnockDownAndGrab()
+    {
+        Monster m = KnockDown();
         Engine.Key(KeyCode.A);
         Engine.Run(0.2f);
         Assert.Same(m, P.HandupObj);
@@ -75,6 +82,83 @@ public class BattleRulesTests : GameTest
     }
 
     [Fact]
+    public void SOnAFallenEnemyKicksItWhereAGrabs()
+    {
+        Monster m = KnockDown();
+        long hp = m.hp_;
+        Engine.Key(KeyCode.S);
+        Engine.Run(0.3f);
+        Assert.Null(P.HandupObj);
+        Assert.False(m.IsBeHandUp);
+        Assert.True(m.hp_ < hp);
+    }
+
+    [Fact]
+    public void ARicochetEndsWithItsLandingSoTheNextHitShowsAgain()
+    {
+        EnterBattle(7);
+        Monster m = M(1);
+        Hit(m, 1, 5);
+        RunUntil(() => !m.beHit_ && !m.IsFallDown, 10);
+        Hit(m, 1, 2);
+        Assert.True(m.transform.GetChild(0).GetComponent<Animator>().GetBool("beAttackBack"));
+    }
+
+    [Fact]
+    public void ABurstBulletGoesBackToThePoolOnceAndLeavesItsNextUseAlone()
+    {
+        EnterBattle(7);
+        Calm();
+        Monster m = M(1);
+        Bullet Shoot()
+        {
+            ObjectManager.Instance.CreateBullet(new BulletData { bulletId = 14, master = m, pos = At(P) + new Vector3(1500, 0, 0) });
+            return All<Bullet>().Single(b => b.Data.Id == 14);
+        }
+        // The magic bullet, far from the player, outlives its life and bursts.
+        Bullet bullet = Shoot();
+        RunUntil(() => !bullet.gameObject.activeSelf, 6);
+        Assert.Same(bullet, Shoot());
+        Engine.Run(0.4f);
+        Assert.True(bullet.gameObject.activeSelf);
+
+        // Bursting, it goes back early as its shooter is hit; its next use outlasts that burst.
+        bullet.Explode();
+        m.IsSleep = false;
+        Hit(m, 1);
+        Assert.False(bullet.gameObject.activeSelf);
+        Assert.Same(bullet, Shoot());
+        Engine.Run(0.4f);
+        Assert.True(bullet.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AOneShotTimerMayRemoveItselfOrClearAllWithoutLosingAnother()
+    {
+        Timer self = null;
+        bool fired = false;
+        self = TimerManager.Instance.SetTimeOut(0.1f, () => TimerManager.Instance.RemoveTimer(self));
+        TimerManager.Instance.SetTimeOut(0.2f, () => fired = true);
+        Engine.Run(0.3f);
+        Assert.True(fired);
+        TimerManager.Instance.SetTimeOut(0.1f, () => TimerManager.Instance.ClearTimer());
+        Engine.Run(0.2f);
+    }
+
+    [Fact]
+    public void ASecondShakeDuringAShakeEndsWhereTheFirstBegan()
+    {
+        Engine.Run(1);
+        Transform cam = Engine.Find("MainCamera").transform;
+        Vector3 start = cam.localPosition;
+        ScreenShake.Instance.Shake(0.5f);
+        Engine.Run(0.2f);
+        ScreenShake.Instance.Shake(0.5f);
+        Engine.Run(1);
+        Assert.Equal(start, cam.localPosition);
+    }
+
+    [Fact]
     public void AHitOnTheCarrierDropsTheEnemy()
     {
         Monster m = KnockDownAndGrab();
@@ -108,6 +192,15 @@ public class BattleRulesTests : GameTest
         Engine.Key(KeyCode.RightArrow, 0.5f);
         Assert.InRange(At(mount).x - x, 240, 260);
         Assert.Equal(At(mount).x, At(P).x);
+        // A stone met going right (just after a move left) stops the mount on that side only.
+        BaseObject stone = All<BaseObject>().Single(o => o.ObjType == ObjectType.stone);
+        Walk(KeyCode.UpArrow, () => At(mount).y >= At(stone).y);
+        Engine.Key(KeyCode.LeftArrow, 0.1f);
+        Engine.Key(KeyCode.RightArrow, 3);
+        Assert.True(At(mount).x < At(stone).x);
+        x = At(mount).x;
+        Engine.Key(KeyCode.LeftArrow, 0.2f);
+        Assert.True(At(mount).x < x - 50);
         Engine.Key(KeyCode.A);
         Assert.True(mount.IsAttack);
         Engine.Run(1.1f);

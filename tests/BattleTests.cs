@@ -113,8 +113,19 @@ public class BattleTests : GameTest
         Hold(KeyCode.RightArrow, () => Battle.roomId == 1, 10);
         Assert.Equal(1, Battle.roomId);
         Assert.Equal(2, Monsters.Length);
+        // No attack while the camera pans to the next room.
+        Engine.Key(KeyCode.X);
+        Assert.False(Player.IsAttack);
         Engine.Run(3.5f);
         Assert.False(Battle.isEnterNextRoom);
+    }
+
+    [Fact]
+    public void AnEmptyRoomStringGivesARoomWithNoMonsters()
+    {
+        EnterBattle(7, 0, () => DataManager.Instance.GetMapItemByID(7).room1 = "");
+        Engine.Run(1);
+        Assert.Empty(Monsters);
     }
 
     [Fact]

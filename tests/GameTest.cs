@@ -72,9 +72,10 @@ public abstract class GameTest : IDisposable
 
     /// <summary>
     /// A fresh start with the given progress, through login, the room and the map selection (the
-    /// current map set as a walk to its node leaves it), into the battle of that map.
+    /// current map set as a walk to its node leaves it), into the battle of that map; setUp runs
+    /// just before the battle loads.
     /// </summary>
-    protected void EnterBattle(int mapId, int passedMaxMapId = 0)
+    protected void EnterBattle(int mapId, int passedMaxMapId = 0, Action setUp = null)
     {
         Restart("{\"curPassedMaxMapId\":" + passedMaxMapId + ",\"isPlayedStartVideo\":true}");
         Engine.Run(1);
@@ -83,6 +84,7 @@ public abstract class GameTest : IDisposable
         Engine.Key(KeyCode.Return);
         Engine.Run(2);
         GameDataManager.Instance.curMapId = mapId;
+        setUp?.Invoke();
         Engine.Key(KeyCode.Return);
         RunUntil(() => Battle.instance != null && Battle.instance.Players.Count > 0, 5);
     }

@@ -57,6 +57,18 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void APanelThatFailsToLoadLeavesHidingAndClearingTheOthersWorking()
+    {
+        ToLogin();
+        Assert.Null(UIManager.Instance.ShowUI("NoSuchUI"));
+        UIManager.Instance.HideAllUI();
+        Assert.Null(Engine.Find("LoginUI(Clone)"));
+        UIManager.Instance.Clear();
+        Engine.Step();
+        Assert.Empty(All<BaseUI>());
+    }
+
+    [Fact]
     public void IntroPlaysOnTheFirstStartOnlyAndProgressIsReadBack()
     {
         Engine.Run(1);

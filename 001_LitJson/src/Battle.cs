@@ -337,8 +337,8 @@ public class Battle : MonoBehaviour {
     }
 
     /// <summary>
-    /// firstPlayer ends up as the last player marked IsSelf, or players_[0] if no player is marked.
-    /// Only the branch without camera movement uses it; the moving branch follows players_[0].
+    /// firstPlayer ends up as the last player marked IsSelf, or players_[0] if no player is marked;
+    /// both branches follow it.
     /// </summary>
     public void ReSetCameraFollow(bool isCameraMove = true, System.Action callBack = null)
     {
@@ -357,7 +357,7 @@ public class Battle : MonoBehaviour {
 
         if (isCameraMove)
         {
-            SetCameraFollow(players_[0], callBack);
+            SetCameraFollow(firstPlayer, callBack);
         }
         else
         {
@@ -513,11 +513,11 @@ public class Battle : MonoBehaviour {
 
     /// <summary>
     /// Each room string has waves separated by '|' and monster entries within a wave separated by
-    /// ';'. For example, "a;b|c" gives two waves: [a, b] and [c].
+    /// ';'. For example, "a;b|c" gives two waves: [a, b] and [c]; an empty string, like null, none.
     /// </summary>
     private void ParseMonsterData(List<List<string>> roomMonster,string monsterDatas)
     {
-        if (monsterDatas != null)
+        if (!string.IsNullOrEmpty(monsterDatas))
         {
             string[] monsterGroups = monsterDatas.Split('|');
             for (int i = 0; i < monsterGroups.Length; i++)

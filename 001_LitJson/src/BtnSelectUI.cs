@@ -14,9 +14,7 @@ public class BtnSelectUI : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Takes the first BtnSelectUI in the scene, so with several groups present the clicks may
-        // reset a different group.
-        optionPanel = FindObjectOfType<BtnSelectUI>();
+        optionPanel = this;
         firstBtn = transform.GetChild(0).GetComponent<Button>();
         firstBtn.Select();//这行代码用于初始化介绍和第一个Button的同步
         firstChild = transform.GetChild(0).GetChild(0).gameObject;

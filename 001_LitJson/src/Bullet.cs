@@ -27,6 +27,7 @@ public class Bullet : BaseObject
     float moveSpeedX_ = 100;
     float moveSpeedY_ = 60;
     bool isExplode_;
+    Timer explodeTimer_;
     private Transform answerNode_;
 
     private Vector3 childPos_;
@@ -46,7 +47,7 @@ public class Bullet : BaseObject
     protected override void UpdateObj()
     {
         life_ -= Time.deltaTime;
-        if (life_ <= 0)
+        if (life_ <= 0 && !isExplode_)
         {
             if (item_.type == 1 || item_.type == 2)
             {
@@ -292,8 +293,8 @@ public class Bullet : BaseObject
         Singleton<AnimationManager>.Instance.SetState(anim_, AnimateState.explode);
 
         // The bullet stays visible for explode_time while the explode animation plays, then
-        // returns to the pool.
-        MonoSingleton<TimerManager>.Instance.SetTimeOut(item_.explode_time, () =>
+        // returns to the pool; an earlier Recycle cancels this timer.
+        explodeTimer_ = MonoSingleton<TimerManager>.Instance.SetTimeOut(item_.explode_time, () =>
         {
             Recycle();
         });
@@ -561,6 +562,7 @@ public class Bullet : BaseObject
         followObj_ = null;
         life_ = 1000;
         isExplode_ = false;
+        MonoSingleton<TimerManager>.Instance.RemoveTimer(explodeTimer_);
         if(tweener_ != null)
         {
             // With false the completion callbacks are not fired, so killing the tweens here cannot

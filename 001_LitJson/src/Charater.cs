@@ -943,6 +943,7 @@ public class Charater : BaseObject
                 secondUpTime_ = 1000f;
                 IsFallDown = true;
                 hitFly_ = false;
+                hitRicochet_ = false;
                 transform.GetChild(0).localPosition = Vector3.zero;
                 AnimationManager.Instance.SetState(anim_, AnimateState.onTheFloor);
                 // Flying and ricocheting characters are not killed in BeHit; death waits until the
@@ -1623,14 +1624,16 @@ public class Charater : BaseObject
     private void OnObjectRideMount(long objId, long mountId)
     {
         if (objId != ObjId) return;
+        // The looked-up object may be some other scene object, or gone; the cast then yields null
+        // and the message is ignored.
+        Mount mount = Battle.instance.GetSceneObjectById(mountId) as Mount;//可能是场景的交互道具
+        if (mount == null) return;
         // Riding ends any jump in progress so the landing logic cannot move the rider while
         // seated.
         jumpDown_ = false;
         jumpState_ = false;
         jumpSpeed_ = Common.jump_speed;
         timer_ = 0;
-        // The looked-up object may be some other scene object; the cast then yields null.
-        Mount mount = Battle.instance.GetSceneObjectById(mountId) as Mount;//可能是场景的交互道具
         mount_ = mount;
         isRide_ = true;
         mount.SetMaster(this);

@@ -278,7 +278,8 @@ public class Player : Charater
         {
             OnBtnJumpClick();
         }
-        if (Input.GetKeyDown(KeyCode.X) && !isChangedBody_)
+        // X has no button event, so it keeps the buttons' guards here.
+        if (Input.GetKeyDown(KeyCode.X) && isSelf_ && !isChangedBody_ && !Battle.instance.isEnterNextRoom && !Battle.instance.CurMap.IsMapRun)
         {
             Attack(isHandUpEnemy_ ? item_.skill_handup_attackA : item_.skill_attack);
         }
@@ -709,7 +710,7 @@ public class Player : Charater
         }
         if (canHandupObj_ != null && !jumpState_)
         {
-            HanUpEnemy();
+            FallDownAttackB();
             return;
         }
         if (jumpState_)
@@ -802,8 +803,7 @@ public class Player : Charater
 
     private void OnObjectResetSp(long objId, float sp)
     {
-        // The incoming objId is not compared; the gauge takes sp whenever ObjId equals Data.ObjId.
-        if (ObjId == Data.ObjId)
+        if (objId == ObjId)
         {
             sp_ = sp;
         }

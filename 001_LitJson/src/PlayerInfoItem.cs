@@ -85,12 +85,11 @@ public class PlayerInfoItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the hit and heal handlers, this one and OnUpdateSp dereference data_ without a null
-    /// check.
+    /// Like the hit and heal handlers, this one and OnUpdateSp ignore events that come before Init.
     /// </summary>
     void OnHidePlayerInfo(long obj)
     {
-        if (obj == data_.ObjId)
+        if (data_ != null && obj == data_.ObjId)
         {
             gameObject.SetActive(false);
         }
@@ -98,7 +97,7 @@ public class PlayerInfoItem : MonoBehaviour
 
     void OnUpdateSp(Player player, float sp)
     {
-        if (player.ObjId == data_.ObjId)
+        if (data_ != null && player.ObjId == data_.ObjId)
         {
             sp_ = sp;
             spImg.fillAmount = sp_ / Common.player_max_sp;

@@ -74,14 +74,18 @@ public class ScreenShake : MonoBehaviour
     //time震动持续时间;count震动次数;timeSpan震动间隔时间
     public void Shake(float time = 1.0f, int count = 1, float timeSpan = 0.0f, Action callBack = null)
     {
+        // The camera's position at the call is stored and restored when the shake ends; a call
+        // during a shake keeps the point the first one stored.
+        if (!isshakeCamera)
+        {
+            shakePoint = new Vector3(cam.transform.localPosition.x, cam.transform.localPosition.y, cam.transform.localPosition.z);
+        }
         isshakeCamera = true;
         shakeTime = time;
         shakeTimer = shakeTime;
         shakeCount = count;
         shakeTimeSpan = timeSpan;
         callBack_ = callBack;
-        // The camera's position at the call is stored and restored when the shake ends.
-        shakePoint = new Vector3(cam.transform.localPosition.x, cam.transform.localPosition.y, cam.transform.localPosition.z);
     }
 
     private void ResetData()

@@ -56,8 +56,10 @@ public class Sound : BaseObject
     protected override void UpdateObj()
     {
         base.UpdateObj();
+        // A sound whose clip failed to load goes back to the pool at once.
         if (auds.clip == null)
         {
+            Recycle();
             return;
         }
         // The sound goes back to the pool once its clip length has elapsed.

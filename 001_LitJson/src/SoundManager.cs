@@ -107,7 +107,8 @@ public class SoundManager : Singleton<SoundManager>
         else
         {
             //初始化
-            AudioClip temp_audioClip = UnityEngine.Object.Instantiate(Resources.Load("Art/Sound/" + sName)) as AudioClip;
+            UnityEngine.Object res = Resources.Load("Art/Sound/" + sName);
+            AudioClip temp_audioClip = res == null ? null : UnityEngine.Object.Instantiate(res) as AudioClip;
             if (temp_audioClip == null)
             {
                 Debug.LogError("资源加载失败");

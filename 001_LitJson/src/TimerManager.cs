@@ -18,12 +18,14 @@ public class TimerManager : MonoSingleton<TimerManager>
         if (timers_.Count <= 0) return;
         for (int i = 0; i < timers_.Count; i++)
         {
-            if (timers_[i].FixedUpdate())
+            // The timer is held here because its callback may remove it, or clear the list.
+            Timer timer = timers_[i];
+            if (timer.FixedUpdate())
             {
                 // Removal shifts later items down, so i-- makes the next loop pass look at the
                 // same index again. Count is re-read every pass, so timers added by a callback are
                 // ticked in the same step.
-                timers_.Remove(timers_[i]);
+                timers_.Remove(timer);
                 i--;
             }
         }

@@ -74,9 +74,10 @@ public class UIManager : Singleton<UIManager> {
     {
         if (dicAllUI.ContainsKey(panelName))
             return dicAllUI[panelName];
-        // A failed load is stored as null, so later calls return null without trying again.
+        // A failed load is not stored, so it gives null and the next call tries again.
         BaseUI panel = CreateUI(panelName, uiRoot_);
-        dicAllUI.Add(panelName, panel);
+        if (panel != null)
+            dicAllUI.Add(panelName, panel);
         return panel;
     }
     /// <summary>

@@ -48,7 +48,7 @@ public class Util : UtilCommon
 
         if (graphic == null)
         {
-            graphic = go.AddComponent<Graphic>();
+            graphic = go.AddComponent<Image>();
         } 
 
 		graphic.color = new Color(graphic.color.r, graphic.color.g,graphic.color.b,alpha);
@@ -368,7 +368,7 @@ public class Util : UtilCommon
                                     }
                                 }
                             }
-                            else
+                            else if (curval > nextval)
                             {
                                 if (Mathf.Approximately(curtrans.position.y, nexttrans.position.y) || nexttrans.position.y < curtrans.position.y)
                                 {
