@@ -250,7 +250,7 @@ public class BaseObject : MonoBehaviour
 
         // Both moves take 0.1 s; the object snaps to the carrier and its child to the carrier's
         // hand node.
-        transform.DOMove(new Vector3(beHandUpObj_.transform.localPosition.x, beHandUpObj_.transform.localPosition.y, beHandUpObj_.transform.localPosition.z - Common.sceneObj_zDeepth_offset / 2), 0.1f);
+        transform.DOLocalMove(new Vector3(beHandUpObj_.transform.localPosition.x, beHandUpObj_.transform.localPosition.y, beHandUpObj_.transform.localPosition.z - Common.sceneObj_zDeepth_offset / 2), 0.1f);
         transform.GetChild(0).DOMove(new Vector3(beHandUpObj_.HandupObjNode.position.x, beHandUpObj_.HandupObjNode.position.y, transform.GetChild(0).position.z), 0.1f).OnComplete(()=> {
             // The object may be released during the tween, so following starts only if it is still
             // held.

@@ -26,6 +26,7 @@ public class DoScale : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
+        transform.DOKill();
         transform.localScale = from;
     }
 }

@@ -32,7 +32,7 @@ public class HpDown : MonoBehaviour
         {
             transform.DOScale(1f, 0.15f).OnComplete(() =>
             {
-                transform.DOLocalMoveY(pos.y + 200, 0.5f).SetEase(Ease.InSine).OnComplete(Recycle);
+                transform.DOLocalMoveY(transform.localPosition.y + 50, 0.5f).SetEase(Ease.InSine).OnComplete(Recycle);
                 hpText.DOFade(0, 0.5f).SetEase(Ease.InQuart).OnComplete(() =>
                 {
                     // The alpha is reset after the fade so a pooled object shows fully opaque text

@@ -87,7 +87,8 @@ public class Map : MonoBehaviour
                 //背景1
                 if (bg1 != null)
                 {
-                    for (int i = 0; i < bg1.childCount; i++)
+                    // Walked from the end, so a tile moved to the end is not met again.
+                    for (int i = bg1.childCount - 1; i >= 0; i--)
                     {
                         var child = bg1.GetChild(i);
                         child.Translate(Vector3.left * Time.deltaTime * 0.5f * runSpeed);

@@ -84,7 +84,7 @@ public class OperaPlayer : Singleton<OperaPlayer> {
 		}
     }
     private void AddChildNode(JsonData Node,int index) {
-		if (Node ["child_list"].Equals(index) == false) {
+		if (((System.Collections.IList)Node ["child_list"]).Contains (new JsonData (index)) == false) {
 			Node ["child_list"].Add (index);
 		}
 	}

@@ -110,11 +110,12 @@ public class SelectRoleUI : BaseUI {
     }
 
     /// <summary>
-    /// Hides rows but leaves playerList_ filled and does not call base.Clear.
+    /// Hides rows and empties playerList_, but does not call base.Clear.
     /// </summary>
     public override void Clear() {
         for (int i = 0; i < itemParent.childCount; i++) {
             itemParent.GetChild(i).gameObject.SetActive(false);
         }
+        playerList_.Clear();
     }
 }

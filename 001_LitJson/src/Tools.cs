@@ -178,8 +178,9 @@ public class Tools : MonoBehaviour
             }
             else
             {
-                // Strips the root prefix, e.g. root "C:/data" and file "C:/data/a/b.txt" give
-                // "/a/b.txt". Assumes each result starts with path exactly as passed.
+                // Strips the root prefix and the slash after it, e.g. root "C:/data" and file
+                // "C:/data/a/b.txt" give "a/b.txt". Assumes each result starts with path exactly as
+                // passed.
                 files[i] = files[i].Substring(path.Length, files[i].Length - path.Length);
                 files[i] = Tools.FixPath(files[i], false);
             }
@@ -260,7 +261,7 @@ public class Tools : MonoBehaviour
     public static string FixPath(string path, bool isFirstPart = true)
     {
         // Backslashes always become "/". With isFirstPart a trailing "/" is added, e.g. "a\b"
-        // becomes "a/b/".
+        // becomes "a/b/"; without it a leading "/" is removed.
         path = path.Replace("\\", "/");
         if (isFirstPart)
         {
@@ -268,6 +269,10 @@ public class Tools : MonoBehaviour
             {
                 path = path + "/";
             }
+        }
+        else if (path.StartsWith("/"))
+        {
+            path = path.Substring(1, path.Length - 1);
         }
         return path;
     }

@@ -302,6 +302,7 @@ public class Util : UtilCommon
 
         RenderTexture.active = null;
         cam.targetTexture = null;
+        UnityEngine.Object.Destroy(rt);
         Sprite sprite = Sprite.Create(temp, rect, new Vector2(0, 0));
         return sprite;
     }

@@ -419,12 +419,20 @@ public class VersionManager
                 {
                     string filePath = UtilCommon.CombinePath(downloadPath, itemPath);
                     string fileHash = newFileList[itemPath];
-                    ar.AddFile(fileType, itemPath, filePath, fileHash, addFileMothed);
+                    if (!ar.AddFile(fileType, itemPath, filePath, fileHash, addFileMothed))
+                    {
+                        onFailed("文件添加失败 " + itemPath);
+                        return;
+                    }
                 }
                 //删除
                 foreach (string itemPath in toDelete)
                 {
-                    ar.DelFile(itemPath);
+                    if (!ar.DelFile(itemPath))
+                    {
+                        onFailed("文件删除失败 " + itemPath);
+                        return;
+                    }
                 }
                 ar.SaveRepertory();
                 onSuccess(msg);
@@ -541,9 +549,11 @@ public class VersionManager
         {
             UtilCommon.CreateDirectory(folderPath);
         }
-        FileStream fileStream = new FileStream(path, FileMode.Create);
-        fileStream.Write(content, 0, content.Length);
-        fileStream.Close();
+        using (FileStream fileStream = new FileStream(path, FileMode.Create))
+        {
+            fileStream.Write(content, 0, content.Length);
+            fileStream.Close();
+        }
     }
 
     //fix版本号

@@ -33,9 +33,10 @@ public class WwwDownloader
             return;
         }
         removeTasks.Clear();
-        foreach (KeyValuePair<int, Task> kv in tasks)
+        // A callback may cancel tasks, so the loop walks a copy and skips those already cancelled.
+        foreach (KeyValuePair<int, Task> kv in new Dictionary<int, Task>(tasks))
         {
-            if (kv.Value.www.isDone)
+            if (kv.Value.www.isDone && tasks.ContainsKey(kv.Key))
             {
                 removeTasks.Add(kv.Key);
                 kv.Value.callback(kv.Key, kv.Value.www);

@@ -1,5 +1,5 @@
 // Stand-in for DOTween's public calls (DG.Tweening: DOTween.To, the DO* shortcuts on Transform and
-// Text, and the tween settings SetEase/OnComplete/OnUpdate/SetTarget/SetLookAt/Kill): plain
+// Text, and the tween settings SetEase/OnComplete/OnUpdate/SetTarget/SetLookAt/Kill, DOKill): plain
 // replacement so the game's code runs without the library.
 using DG.Tweening.Core;
 using DG.Tweening.Plugins;
@@ -70,6 +70,9 @@ namespace DG.Tweening
             t.plugOptions.mode = pathMode;
             return t;
         }
+
+        /// <summary>Kills every tween whose target is this component.</summary>
+        public static int DOKill(this Component target, bool complete = false) => TweenManager.Kill(target, complete);
 
         /// <summary>Fades the text's colour alpha.</summary>
         public static Tweener DOFade(this Text target, float endValue, float duration) =>

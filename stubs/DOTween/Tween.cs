@@ -172,6 +172,13 @@ namespace DG.Tweening.Core
             tweens.RemoveAll(t => t.killed);
         }
 
+        internal static int Kill(object target, bool complete)
+        {
+            Tween[] found = tweens.FindAll(t => !t.killed && ReferenceEquals(t.target, target)).ToArray();
+            foreach (Tween t in found) t.DoKill(complete);
+            return found.Length;
+        }
+
         internal static void Destroyed(DOTweenComponent from)
         {
             if (from != component) return;
