@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -16,17 +15,6 @@ public class BattleRulesTests : GameTest
     /// <summary>Holds the room's monsters still (asleep), so they do not disturb a test of the map's objects.</summary>
     static void Calm() { foreach (Monster m in All<Monster>()) m.IsSleep = true; }
 
-    /// <summary>A hit as a bullet gives it, through the object's own BeHit.</summary>
-    static void Hit(Charater c, int damage, int effect = 0) => c.BeHit(damage, effect, Derection.left, c.transform.position);
-
-    /// <summary>Holds a key until the condition holds.</summary>
-    static void Walk(KeyCode key, Func<bool> done)
-    {
-        Engine.Press(key);
-        RunUntil(done, 5);
-        Engine.Release(key);
-        Engine.Step();
-    }
 
     /// <summary>Map 7's walker in front of the player, kicked and swept down (S, S).</summary>
     Monster KnockDown()
@@ -175,12 +163,12 @@ public class BattleRulesTests : GameTest
         Calm();
         Mount mount = Battle.instance.Mounts.First(m => m.Master == null);
         // 30 below the mount (the limit is 20) the fall passes its seat and lands.
-        Walk(KeyCode.DownArrow, () => At(P).y <= At(mount).y - 30);
-        Walk(KeyCode.RightArrow, () => At(P).x >= At(mount).x);
+        Hold(KeyCode.DownArrow, () => At(P).y <= At(mount).y - 30, 5);
+        Hold(KeyCode.RightArrow, () => At(P).x >= At(mount).x, 5);
         Engine.Key(KeyCode.Space);
         Engine.Run(1);
         Assert.False(P.IsRide);
-        Walk(KeyCode.UpArrow, () => At(P).y >= At(mount).y);
+        Hold(KeyCode.UpArrow, () => At(P).y >= At(mount).y, 5);
         Engine.Key(KeyCode.Space);
         Engine.Run(1);
         Assert.True(P.IsRide);
@@ -194,7 +182,7 @@ public class BattleRulesTests : GameTest
         Assert.Equal(At(mount).x, At(P).x);
         // A stone met going right (just after a move left) stops the mount on that side only.
         BaseObject stone = All<BaseObject>().Single(o => o.ObjType == ObjectType.stone);
-        Walk(KeyCode.UpArrow, () => At(mount).y >= At(stone).y);
+        Hold(KeyCode.UpArrow, () => At(mount).y >= At(stone).y, 5);
         Engine.Key(KeyCode.LeftArrow, 0.1f);
         Engine.Key(KeyCode.RightArrow, 3);
         Assert.True(At(mount).x < At(stone).x);
@@ -236,8 +224,8 @@ public class BattleRulesTests : GameTest
         Calm();
         Hit(P, 80);
         Engine.Run(0.6f);
-        Walk(KeyCode.DownArrow, () => At(P).y <= -450);
-        Walk(KeyCode.RightArrow, () => P.hp_ > 120);
+        Hold(KeyCode.DownArrow, () => At(P).y <= -450, 5);
+        Hold(KeyCode.RightArrow, () => P.hp_ > 120, 5);
         Assert.Equal(200 - 80 + 50, P.hp_);
         Assert.Empty(Items(ObjectType.addHp_item));
         Assert.Contains(All<AudioSource>(), a => a.clip != null && a.clip.name.StartsWith(Common.add_hp_sound));
@@ -245,7 +233,7 @@ public class BattleRulesTests : GameTest
 
         // Another +50 item heals only up to 200.
         ObjectManager.Instance.CreateObject(1, At(P) + new Vector3(200, 0, 0));
-        Walk(KeyCode.RightArrow, () => Items(ObjectType.addHp_item).Length == 0);
+        Hold(KeyCode.RightArrow, () => Items(ObjectType.addHp_item).Length == 0, 5);
         Assert.Equal(200, P.hp_);
         Assert.Contains(All<HpDown>(), h => h.hpText.text == "30");
     }
@@ -257,7 +245,7 @@ public class BattleRulesTests : GameTest
         Calm();
         Vector3 pos = At(Items(ObjectType.barrel).Single());
         for (int i = 0; i < 19; i++) ObjectManager.Instance.CreateObject(2, pos);
-        Walk(KeyCode.RightArrow, () => At(P).x >= pos.x - 180);
+        Hold(KeyCode.RightArrow, () => At(P).x >= pos.x - 180, 5);
         Engine.Key(KeyCode.A);
         Engine.Run(0.5f);
         Assert.Empty(Items(ObjectType.barrel));
@@ -273,7 +261,7 @@ public class BattleRulesTests : GameTest
         EnterBattle(2);
         Calm();
         BaseObject stone = All<BaseObject>().Single(o => o.ObjType == ObjectType.stone);
-        Walk(KeyCode.UpArrow, () => At(P).y >= At(stone).y);
+        Hold(KeyCode.UpArrow, () => At(P).y >= At(stone).y, 5);
         Engine.Key(KeyCode.RightArrow, 3);
         Assert.InRange(At(P).x, At(stone).x - 150, At(stone).x - 130);
         float x = At(P).x;

@@ -15,16 +15,8 @@ public class BattleTests : GameTest
     /// <summary>Kills a monster the way a deadly hit does, through its own BeHit.</summary>
     static void Kill(Charater c)
     {
-        c.BeHit((int)c.hp_, 0, Derection.left, c.transform.position);
+        Hit(c, (int)c.hp_);
         Engine.Run(2);
-    }
-
-    static void Hold(KeyCode key, System.Func<bool> until, float seconds)
-    {
-        Engine.Press(key);
-        RunUntil(until, seconds);
-        Engine.Release(key);
-        Engine.Step();
     }
 
     [Fact]
@@ -134,7 +126,7 @@ public class BattleTests : GameTest
         // Map 1's monsters go back to the pool; map 2 seats one of them on a horse made that frame.
         EnterBattle(1);
         RunUntil(() => !OperaPlayer.Instance.IsPlaying, 15);
-        Player.BeHit(30, 0, Derection.left, Player.transform.position);
+        Hit(Player, 30);
         long hp = 0;
         for (int room = 0; room < 2; room++)
         {

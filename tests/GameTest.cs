@@ -95,6 +95,18 @@ public abstract class GameTest : IDisposable
         for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Step();
     }
 
+    /// <summary>Holds a key down until the condition holds, for at most the given seconds, then lets it go.</summary>
+    protected static void Hold(KeyCode key, Func<bool> until, float seconds)
+    {
+        Engine.Press(key);
+        RunUntil(until, seconds);
+        Engine.Release(key);
+        Engine.Step();
+    }
+
+    /// <summary>A hit as a bullet gives it, through the object's own BeHit.</summary>
+    protected static void Hit(Charater c, int damage, int effect = 0) => c.BeHit(damage, effect, Derection.left, c.transform.position);
+
     /// <summary>Every active component of a type in the running game.</summary>
     protected static T[] All<T>() => Engine.Roots.ToArray().SelectMany(r => r.GetComponentsInChildren<T>()).ToArray();
 

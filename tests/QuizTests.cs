@@ -30,7 +30,7 @@ public class QuizTests : GameTest
     void KillBoss()
     {
         EnterBossMap();
-        boss.BeHit((int)boss.hp_, 0, Derection.left, boss.transform.position);
+        Hit(boss, (int)boss.hp_);
         Engine.Step();
     }
 
@@ -136,7 +136,7 @@ public class QuizTests : GameTest
     {
         EnterBossMap();
         DataManager.Instance.GetQuestionsItemByID(1).corect_answer = "4";
-        boss.BeHit((int)boss.hp_, 0, Derection.left, boss.transform.position);
+        Hit(boss, (int)boss.hp_);
         Engine.Step();
         Engine.Key(KeyCode.DownArrow);
         Engine.Run(15);

@@ -513,7 +513,7 @@ public class Battle : MonoBehaviour {
 
     /// <summary>
     /// Each room string has waves separated by '|' and monster entries within a wave separated by
-    /// ';'. For example, "a;b|c" gives two waves: [a, b] and [c]; an empty string, like null, none.
+    /// ';'. For example, "a;b|c" gives two waves: [a, b] and [c]. An empty string, like null, gives none.
     /// </summary>
     private void ParseMonsterData(List<List<string>> roomMonster,string monsterDatas)
     {

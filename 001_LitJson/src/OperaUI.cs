@@ -52,10 +52,7 @@ public class OperaUI : BaseUI {
 		transform.Find("Panel").gameObject.SetActive(false);
 		// The file played is the one last picked with Reload, not the panel's nodes. canSkip is
 		// read from entry 0, since saving writes the same value into every entry.
-		if(Singleton<OperaPlayer>.Instance.readData != null)
-		{
-			transform.Find ("SkipObj").gameObject.SetActive(bool.Parse(Singleton<OperaPlayer>.Instance.readData [0] ["canSkip"].ToString()));
-		}
+		transform.Find ("SkipObj").gameObject.SetActive(bool.Parse(Singleton<OperaPlayer>.Instance.readData [0] ["canSkip"].ToString()));
 		Singleton<OperaPlayer>.Instance.Play (()=>{
 			//还原默认设置
 			transform.Find("ScrollView/Viewport/Content").gameObject.SetActive(true);

@@ -174,9 +174,9 @@ namespace DG.Tweening.Core
 
         internal static int Kill(object target, bool complete)
         {
-            Tween[] found = tweens.FindAll(t => !t.killed && ReferenceEquals(t.target, target)).ToArray();
+            List<Tween> found = tweens.FindAll(t => !t.killed && ReferenceEquals(t.target, target));
             foreach (Tween t in found) t.DoKill(complete);
-            return found.Length;
+            return found.Count;
         }
 
         internal static void Destroyed(DOTweenComponent from)
