@@ -74,8 +74,8 @@ static class Program
     {
         foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
             for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-                if (Directory.Exists(Path.Combine(d.FullName, "001_LitJson", "Resources"))) return Path.Combine(d.FullName, "001_LitJson");
-        throw new DirectoryNotFoundException("001_LitJson/Resources not found above " + Directory.GetCurrentDirectory());
+                if (Directory.Exists(Path.Combine(d.FullName, "Game", "Resources"))) return Path.Combine(d.FullName, "Game");
+        throw new DirectoryNotFoundException("Game/Resources not found above " + Directory.GetCurrentDirectory());
     }
 
     /// <summary>The active screens with their texts, then the scene's game objects with their positions.</summary>

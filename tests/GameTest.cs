@@ -41,8 +41,8 @@ public abstract class GameTest : IDisposable
         get
         {
             for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-                if (Directory.Exists(Path.Combine(d.FullName, "001_LitJson", "Resources"))) return Path.Combine(d.FullName, "001_LitJson");
-            throw new DirectoryNotFoundException("001_LitJson");
+                if (Directory.Exists(Path.Combine(d.FullName, "Game", "Resources"))) return Path.Combine(d.FullName, "Game");
+            throw new DirectoryNotFoundException("Game");
         }
     }
 

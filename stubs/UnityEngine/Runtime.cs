@@ -318,7 +318,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        /// <summary>Set by the host or a test: the game's folder (001_LitJson), as the project's Assets folder.</summary>
+        /// <summary>Set by the host or a test: the game's folder (Game), as the project's Assets folder.</summary>
         public static string dataPath = "";
         public static string persistentDataPath = "";
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
