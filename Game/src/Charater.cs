@@ -261,7 +261,7 @@ public class Charater : BaseObject
         if (jumpUp_)
         {
             timer_ += Time.deltaTime;
-            jumpSpeed_ -= (float)(jumpSpeed_ * Time.deltaTime / jumpTime_);//由快到慢的过程
+            jumpSpeed_ -= jumpSpeed_ * Time.deltaTime / jumpTime_;//由快到慢的过程
             JumpUp();
             // The rise is timed; the fall below has no time limit and ends only when the body
             // reaches y = 0.
@@ -278,7 +278,7 @@ public class Charater : BaseObject
             timer_ += Time.deltaTime;
             // The mirror of the rise: each frame multiplies the speed by (1 + dt/0.3), so the fall
             // speeds up until landing.
-            jumpSpeed_ += (float)(jumpSpeed_ * Time.deltaTime / jumpTime_);//由慢到快的过程
+            jumpSpeed_ += jumpSpeed_ * Time.deltaTime / jumpTime_;//由慢到快的过程
             JumpDown();
             // The body can pass below zero within one frame, so it is snapped back to zero here
             // along with the speed and timer.
