@@ -691,7 +691,7 @@ public class Charater : BaseObject
         {
             // A carried character that gets hit is always sent flying, whatever effect the attack
             // had.
-            buttleEffect = 4;
+            buttleEffect = (int)BulletEffect.hit_fly;
             IsBeHandUp = false;
             isFollow_ = false;
             beHandUpObj_.RelieveHandupObj();
@@ -707,13 +707,13 @@ public class Charater : BaseObject
         {
             RelieveRideMount();
             // Being knocked off a mount also forces the fly effect.
-            buttleEffect = 4;
+            buttleEffect = (int)BulletEffect.hit_fly;
         }
         if (!IsFallDown && !hitFly_ && !hitRicochet_)
         {
             AnimationManager.Instance.SetState(anim_, AnimateState.beHit, buttleEffect);
         }
-        if (buttleEffect == 6 && objType_ == ObjectType.player)
+        if (buttleEffect == (int)BulletEffect.change_body && objType_ == ObjectType.player)
         {
             (this as Player).ChangeBody();
         }
@@ -722,19 +722,19 @@ public class Charater : BaseObject
         canAttackMove_ = false;
         // Effect codes used here: 3 falls down, 4 flies, 5 ricochets, 6 changes a player's body.
         // Any code other than 0 also turns the target to face the attacker.
-        hitFly_ = buttleEffect == 4 ? true : false;
-        hitRicochet_ = buttleEffect == 5 ? true : false;
+        hitFly_ = buttleEffect == (int)BulletEffect.hit_fly ? true : false;
+        hitRicochet_ = buttleEffect == (int)BulletEffect.hit_ricochet ? true : false;
         // 0 makes the first bounce start at once and skips the launch arc; 1000 keeps the bounce
         // stages inactive until CheckFly lands.
         firstUpTime_ = hitRicochet_ ? 0 : 1000;
         flySpeedY_ = Common.be_hit_fly_speedY;
-        IsFallDown = buttleEffect == 3 ? true : false;
+        IsFallDown = buttleEffect == (int)BulletEffect.fall_down ? true : false;
         flyDerec_ = derec;
         if (!hitFly_ && !hitRicochet_)
         {
             transform.GetChild(0).localPosition = Vector3.zero;
         }
-        if (buttleEffect != 0)//不是硬直
+        if (buttleEffect != (int)BulletEffect.none)//不是硬直
         {
             Derect = derec == Derection.right ? Derection.left : Derection.right;
         }
@@ -1472,7 +1472,7 @@ public class Charater : BaseObject
         {
             // Same forced-fly rules as in BeHit, but taken from the sender's flags instead of
             // local state.
-            msg.buttleEffect = 4;
+            msg.buttleEffect = (int)BulletEffect.hit_fly;
             IsBeHandUp = false;
             isFollow_ = false;
             beHandUpObj_.RelieveHandupObj();
@@ -1486,30 +1486,30 @@ public class Charater : BaseObject
         if (msg.isRide)
         {
             RelieveRideMount();
-            msg.buttleEffect = 4;
+            msg.buttleEffect = (int)BulletEffect.hit_fly;
         }
         if (!msg.isFallDown && !msg.isHitFly && !msg.isHitRicochet)
         {
             AnimationManager.Instance.SetState(anim_, AnimateState.beHit, msg.buttleEffect);
         }
-        if (msg.buttleEffect == 6 && objType_ == ObjectType.player)
+        if (msg.buttleEffect == (int)BulletEffect.change_body && objType_ == ObjectType.player)
         {
             (this as Player).ChangeBody();
         }
         beHit_ = true;
         beHitTimer_ = 0;
         canAttackMove_ = false;
-        hitFly_ = msg.buttleEffect == 4 ? true : false;
-        hitRicochet_ = msg.buttleEffect == 5 ? true : false;
+        hitFly_ = msg.buttleEffect == (int)BulletEffect.hit_fly ? true : false;
+        hitRicochet_ = msg.buttleEffect == (int)BulletEffect.hit_ricochet ? true : false;
         firstUpTime_ = hitRicochet_ ? 0 : 1000;
         flySpeedY_ = Common.be_hit_fly_speedY;
-        IsFallDown = msg.buttleEffect == 3 ? true : false;
+        IsFallDown = msg.buttleEffect == (int)BulletEffect.fall_down ? true : false;
         flyDerec_ = (Derection)msg.derect;
         if (!hitFly_ && !hitRicochet_)
         {
             transform.GetChild(0).localPosition = Vector3.zero;
         }
-        if (msg.buttleEffect != 0)
+        if (msg.buttleEffect != (int)BulletEffect.none)
         {
             Derect = msg.derect == (int)Derection.right ? Derection.left : Derection.right;
         }
