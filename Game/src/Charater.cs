@@ -765,7 +765,7 @@ public class Charater : BaseObject
         for (int i = 0; i < buffList_.Count; i++)
         {
             //有保护buff
-            if (buffList_[i] == 1)
+            if (buffList_[i] == (int)BuffType.protect)
             {
                 return true;
             }
