@@ -1022,27 +1022,27 @@ public class Charater : BaseObject
     {
         int type = DataManager.Instance.GetModelItemByID(Data.modelId).die_type;
         //0:闪烁小时
-        if (type == 0)
+        if (type == (int)DieType.die_flick)
         {
             DieFlick();
         }
         //倒地闪烁小时
-        if (type == 1)
+        if (type == (int)DieType.die_falldown)
         {
             DieFlick();
         }
         //逃跑消失
-        if (type == 2)
+        if (type == (int)DieType.die_escape)
         {
             DieEscape();
         }
         //飞天消失
-        if (type == 3)
+        if (type == (int)DieType.die_fly)
         {
             DieFly();
         }
         //向右平移
-        if (type == 4)
+        if (type == (int)DieType.die_move_right)
         {
             DieMoveRight();
         }
