@@ -1359,11 +1359,11 @@ public class Charater : BaseObject
         }
     }
 
-    private void OnReceiveObjectDerection(long arg1, Derection arg2)
+    private void OnReceiveObjectDerection(long objId, Derection derect)
     {
-        if (ObjId == arg1)
+        if (ObjId == objId)
         {
-            Derect = arg2;
+            Derect = derect;
         }
     }
 
