@@ -1116,7 +1116,7 @@ public class Battle : MonoBehaviour {
         {
             if (players_[i].ObjId == playerId)
             {
-                return (int)((float)players_[i].hp_ / (float)DataManager.Instance.GetRoleItemByID(players_[i].Data.Id).hp * 100);
+                return (int)((float)players_[i].hp_ / DataManager.Instance.GetRoleItemByID(players_[i].Data.Id).hp * 100);
             }
         }
         return 0;
