@@ -615,7 +615,7 @@ public class Battle : MonoBehaviour {
                 CheckMonsterRide(data as MonsterModel, baseObject as Monster);
 
                 // Monster kind 2 is treated as a boss and gets the boss UI.
-                if (DataManager.Instance.GetMonsterItemByID(data.Id).kind == 2)
+                if (DataManager.Instance.GetMonsterItemByID(data.Id).kind == (int)MonsterKind.boss)
                 {
                     battleUI_.InitBoss(data);
                 }
@@ -804,7 +804,7 @@ public class Battle : MonoBehaviour {
 
         var effectId = skillItem.effect_id;
         Tools.CreateEffect(effectId, user.transform.localPosition, user);
-        if (skillItem.type == 0)//单体攻击
+        if (skillItem.type == (int)SkillType.attack)//单体攻击
         {
             if (skillItem.bullet == null)
             {
@@ -835,7 +835,7 @@ public class Battle : MonoBehaviour {
             // earlier entries are other skills' bullets still waiting to spawn.
             SetAnswers(qustionId);
         }
-        else if (skillItem.type == 1)//召唤怪物
+        else if (skillItem.type == (int)SkillType.call)//召唤怪物
         {
             if (skillItem.call_monster == null)
             {
