@@ -802,8 +802,7 @@ public class Battle : MonoBehaviour {
 
         SoundManager.Instance.Play3DSound(skillItem.sound, 1, user.transform.localPosition, user);
 
-        var effectId = skillItem.effect_id;
-        Tools.CreateEffect(effectId, user.transform.localPosition, user);
+        Tools.CreateEffect(skillItem.effect_id, user.transform.localPosition, user);
         if (skillItem.type == (int)SkillType.attack)//单体攻击
         {
             if (skillItem.bullet == null)
