@@ -47,7 +47,7 @@ public class MoveToPos
                         }
                         // The last player to arrive triggers the child nodes exactly once.
                         if (isAllTarget)
-                            Singleton<OperaPlayer>.Instance.PlayChildrenNode(nodeData, inode); ;
+                            Singleton<OperaPlayer>.Instance.PlayChildrenNode(nodeData, inode);
                     }).SetEase(Ease.Linear);
             }
         }
@@ -63,7 +63,7 @@ public class MoveToPos
 
             // The camera follows only when the node asks for it. Otherwise the camera is left as
             // it was.
-            if ((bool.Parse(nodeData["cam_follow"].ToString())))
+            if (bool.Parse(nodeData["cam_follow"].ToString()))
                 Battle.instance.SetCameraFollow(actor);
             Vector3 targetPos = new Vector3(x, y, actor.transform.localPosition.z);
             actor.Derect = (actor.transform.localPosition.x > x ? Derection.left : Derection.right);
