@@ -50,11 +50,11 @@ public class BattleService : ManagerTemplate<BattleService>
     {
     }
 
-    public void SendHandUpEnemy(long objId1, long objId2)
+    public void SendHandUpEnemy(long objId, long beHandUpObjId)
     {
         if (MonoSingleton<CGameManager>.Instance.CGameType == GameType.OFFLINE)
         {
-            OnObjectHandUpEnemy(objId1, objId2);
+            OnObjectHandUpEnemy(objId, beHandUpObjId);
         }
     }
     
