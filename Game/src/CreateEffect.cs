@@ -8,7 +8,7 @@ public class CreateEffect
 {
     public void Play(JsonData nodeData, int inode)
     {
-        long sceneObjId = long.Parse(nodeData["id"].ToString());
+        long effectId = long.Parse(nodeData["id"].ToString());
         float x = nodeData["x"].ToString() == "" ? 0 : float.Parse(nodeData["x"].ToString());
         float y = nodeData["y"].ToString() == "" ? 0 : float.Parse(nodeData["y"].ToString());
         Vector3 posbegin = new Vector3(x, y, 0);
@@ -16,7 +16,7 @@ public class CreateEffect
         bool derect_ = nodeData["derect"].ToString() == "right";
 
 
-        Tools.CreateEffect(sceneObjId, posbegin, null, obj => 
+        Tools.CreateEffect(effectId, posbegin, null, obj => 
         {
 
             Singleton<OperaPlayer>.Instance.PlayChildrenNode(nodeData, inode);
