@@ -59,9 +59,9 @@ public class SelectRoleUI : BaseUI {
     }
 
     void OnPlayerJoin(Comand.PlayerInfo player) {
-        var temp = GetRoleItem();
-        temp.Init(player);
-        playerList_.Add(temp);
+        var roleItem = GetRoleItem();
+        roleItem.Init(player);
+        playerList_.Add(roleItem);
     }
 
     /// <summary>
