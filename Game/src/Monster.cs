@@ -69,7 +69,7 @@ public class Monster : Charater
     {
         get
         {
-            return item_.kind == 2;
+            return item_.kind == (int)MonsterKind.boss;
         }
     }
 
@@ -77,7 +77,7 @@ public class Monster : Charater
     {
         get
         {
-            return item_.kind == 1;
+            return item_.kind == (int)MonsterKind.big;
         }
     }
 
@@ -144,7 +144,7 @@ public class Monster : Charater
 
         // Type 0 runs the weighted wander, follow and attack machine. Type 1 runs to its spot,
         // then loops timed skill groups through UpdateMonsterState2.
-        if (item_.type == 0)
+        if (item_.type == (int)MonsterType.followAim)
         {
             UpdateDerection();
 
@@ -152,7 +152,7 @@ public class Monster : Charater
             CheckAttackDistance();
             //状态机
             UpdateMonsterState();
-        }else if(item_.type == 1)
+        }else if(item_.type == (int)MonsterType.fixedPos)
         {
             if(curState_ == MonsterState.run)
             {
@@ -247,7 +247,7 @@ public class Monster : Charater
     {
         // Bosses, elite bosses and mounted monsters are forced to level first, whatever level is
         // passed in.
-        if(item_.kind == 1 || item_.kind == 2 || (Data as MonsterModel).mountId != 0)
+        if(item_.kind == (int)MonsterKind.big || item_.kind == (int)MonsterKind.boss || (Data as MonsterModel).mountId != 0)
         {
             level = MonsterAILevel.first;
         }
@@ -424,7 +424,7 @@ public class Monster : Charater
         MoveToTarget(runPos_, true, isRun2, ()=> {
 
             //如果是奔跑怪 且 跑到尽头了 就转换待机
-            if (item_.type == 1)
+            if (item_.type == (int)MonsterType.fixedPos)
             {
                 Idle2();
 
@@ -916,7 +916,7 @@ aim_.recTrans_.localPosition.y + UnityEngine.Random.Range(-350, 350), 0);
                 // knockback does not apply. The string must hold only integers split by '|'.
                 if (int.Parse(strs[i]) == buttleEffect)
                 {
-                    buttleEffect = 1;
+                    buttleEffect = (int)BulletEffect.forward;
                     derec = Derection.right;
                 }
 
