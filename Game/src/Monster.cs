@@ -648,21 +648,21 @@ public class Monster : Charater
         // The draw is in [1, sum), so the top of the range is never reached. With level first
         // (1000, 0, 2000, 50000), idle covers 1..999, walk never happens because the walk bucket
         // is empty, march covers 1000..2999, and follow covers 3000 and up.
-        int sumWeight = UnityEngine.Random.Range(1, (AIWeight[0] + AIWeight[1] + AIWeight[2] + AIWeight[3]));
+        int randomWeight = UnityEngine.Random.Range(1, (AIWeight[0] + AIWeight[1] + AIWeight[2] + AIWeight[3]));
 
-        if (sumWeight >= (AIWeight[0] + AIWeight[1] + AIWeight[2]))
+        if (randomWeight >= (AIWeight[0] + AIWeight[1] + AIWeight[2]))
         {
             curState_ = MonsterState.follow;
             moveSpeedX_ = 200;
             moveSpeedY_ = 100;
-        }else if(sumWeight >= (AIWeight[0] + AIWeight[1]))
+        }else if(randomWeight >= (AIWeight[0] + AIWeight[1]))
         {
             curState_ = MonsterState.marchForward;
             moveSpeedX_ = 300;
             moveSpeedY_ = 150;
             marchPos_ = GetRandomPos();
         }
-        else if (sumWeight >= AIWeight[0])
+        else if (randomWeight >= AIWeight[0])
         {
             SetWalkState();
         }else
@@ -1010,13 +1010,13 @@ public class Mount : Charater
 
     #region BaseSceneObj
 
-    public override void InitObj(BaseObjModel playerModel)
+    public override void InitObj(BaseObjModel model)
     {
-        item_ = Singleton<DataManager>.Instance.GetMountItemByID(playerModel.Id);
+        item_ = Singleton<DataManager>.Instance.GetMountItemByID(model.Id);
         modelId_ = item_.model_id;
-        playerModel.modelId = modelId_;
+        model.modelId = modelId_;
 
-        base.InitObj(playerModel);
+        base.InitObj(model);
     }
 
     protected override void UpdateObj()
