@@ -126,15 +126,15 @@ public class AnimationManager : Singleton<AnimationManager>
     {
         switch (effectId)
         {
-            case 1:
+            case (int)BulletEffect.forward:
                 return "beAttackForward";
-            case 2:
+            case (int)BulletEffect.back:
                 return "beAttackBack";
-            case 3:
+            case (int)BulletEffect.fall_down:
                 return "fallDown";
-            case 4:
+            case (int)BulletEffect.hit_fly:
                 return "hitFly";
-            case 5:
+            case (int)BulletEffect.hit_ricochet:
                 return "firstUp";
             default:
                 return "";
