@@ -155,7 +155,7 @@ public class BattleUI : BaseUI
         bossHp_ = data.hp;
         bossMaxHp_ = monsterData.hp;
         bossData_ = data;
-        bossHpImg.fillAmount = (float)bossHp_ / (float)bossMaxHp_;
+        bossHpImg.fillAmount = (float)bossHp_ / bossMaxHp_;
     }
 
     void MoveLeft()
@@ -224,7 +224,7 @@ public class BattleUI : BaseUI
                     {
                         bossHp_ = 0;
                     }
-                    bossHpImg.fillAmount = (float)bossHp_ / (float)bossMaxHp_;
+                    bossHpImg.fillAmount = (float)bossHp_ / bossMaxHp_;
                 }
             }
         }
