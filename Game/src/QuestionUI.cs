@@ -104,9 +104,9 @@ public class QuestionUI : BaseUI {
         for (int i = 0; i < players.Count; i++) {
             var trans = PlayerItemParent.GetChild(i);
             trans.gameObject.SetActive(true);
-            var temp = trans.GetComponent<AnswerQuetionPlayerItem>();
-            temp.Init(players[i],answerTrans);
-            playerItemList_.Add(temp);
+            var playerItem = trans.GetComponent<AnswerQuetionPlayerItem>();
+            playerItem.Init(players[i],answerTrans);
+            playerItemList_.Add(playerItem);
         }
     }
 
