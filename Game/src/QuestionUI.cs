@@ -123,7 +123,7 @@ public class QuestionUI : BaseUI {
 
     void SetBossIcon(long bossId) {
         var monster = Singleton<DataManager>.Instance.GetMonsterItemByID(bossId);
-        bossIcon.sprite = Resources.Load<Sprite>($"Art/Icon/{monster.icon}"); ;
+        bossIcon.sprite = Resources.Load<Sprite>($"Art/Icon/{monster.icon}");
         bossIcon.SetNativeSize();
     }
 
