@@ -26,7 +26,7 @@ public class ObjSingleton : Singleton<ObjSingleton>
     /// A pool with exactly this name is built from an empty GameObject rather than from a loaded
     /// asset.
     /// </summary>
-    private string nullObjPoolNum_ = "NullObjPool";
+    private string nullObjPoolName_ = "NullObjPool";
 
     private GameObject objPoolRoot;
     public GameObject ObjPoolRoot
@@ -165,7 +165,7 @@ public class ObjSingleton : Singleton<ObjSingleton>
         // Pools are created on the first request for a name. Later requests go straight to Get.
         if (Singleton<ObjectPoolSingleton>.Instance.GetPool(poolName) == null)
         {
-            if (poolName == nullObjPoolNum_)
+            if (poolName == nullObjPoolName_)
             {
                 // No asset is loaded here, so the template is a bare object.
                 GameObject go = new GameObject("NullObj");
