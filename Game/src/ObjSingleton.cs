@@ -233,8 +233,7 @@ public class ObjSingleton : Singleton<ObjSingleton>
         // destroyed below.
         string poolName = GetPoolName(obj.transform);
 
-        bool r = Singleton<ObjectPoolSingleton>.Instance.Release(poolName, obj);
-        if (!r)
+        if (!Singleton<ObjectPoolSingleton>.Instance.Release(poolName, obj))
         {
             GameObject.Destroy(obj);
             Debug.LogError("该对象没有参与对象池管理，却使用了通用的回收方法,请相关人员注意修改---->" + obj.name);
