@@ -171,13 +171,10 @@ public class Util : UtilCommon
         {
             if (m.Index - position >= length)
             {
-                string stotext = text.Substring(position, m.Index - position);
-                fonttext += CutHref(stotext, length);
+                fonttext += CutHref(text.Substring(position, m.Index - position), length);
                 return fonttext;
             }
-            string adlber = text.Substring(position, m.Index - position);
-
-            fonttext += adlber;
+            fonttext += text.Substring(position, m.Index - position);
             length = length - (m.Index - position);
             if (length < 2)
             {
