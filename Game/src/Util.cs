@@ -300,8 +300,7 @@ public class Util : UtilCommon
         RenderTexture.active = null;
         cam.targetTexture = null;
         UnityEngine.Object.Destroy(rt);
-        Sprite sprite = Sprite.Create(temp, rect, new Vector2(0, 0));
-        return sprite;
+        return Sprite.Create(temp, rect, new Vector2(0, 0));
     }
 
 
