@@ -28,9 +28,9 @@ public class SelectMapService : ManagerTemplate<SelectMapService>
             OnEnterGame();
         }
     }
-    public void OnMoveToNode(MoveToNodeMsg node)
+    public void OnMoveToNode(MoveToNodeMsg msg)
     {
-        EventManager.Send("MoveToNode",node.mapId);
+        EventManager.Send("MoveToNode",msg.mapId);
     }
 
     public void OnEnterGame()
