@@ -281,13 +281,13 @@ public class Tools : MonoBehaviour
     {
         // When neither side has a slash one is inserted, e.g. "a" and "b" give "a/b"; "a/" and "b"
         // also give "a/b".
-        bool startsWith = p1.EndsWith("/");
-        bool endsWith = p2.StartsWith("/");
-        if (startsWith && endsWith)
+        bool p1EndsWithSlash = p1.EndsWith("/");
+        bool p2StartsWithSlash = p2.StartsWith("/");
+        if (p1EndsWithSlash && p2StartsWithSlash)
         {
             return p1 + FixPath(p2, false);
         }
-        else if (!startsWith && !endsWith)
+        else if (!p1EndsWithSlash && !p2StartsWithSlash)
         {
             return p1 + "/" + p2;
         }
