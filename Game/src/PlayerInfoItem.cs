@@ -38,7 +38,7 @@ public class PlayerInfoItem : MonoBehaviour
         hp_ = data.hp;
         maxHp_ = roleData.hp;
         // Current hp comes from the model, the maximum from role table data.
-        hp.fillAmount = (float)hp_ / (float)maxHp_;
+        hp.fillAmount = (float)hp_ / maxHp_;
         sp_ = 0;
         icon.sprite = Resources.Load<Sprite>("Art/Icon/" + roleData.icon);
         icon.SetNativeSize();
@@ -61,7 +61,7 @@ public class PlayerInfoItem : MonoBehaviour
             {
                 hp_ = 0;
             }
-            hp.fillAmount = (float)hp_ / (float)maxHp_;
+            hp.fillAmount = (float)hp_ / maxHp_;
         }
     }
 
@@ -80,7 +80,7 @@ public class PlayerInfoItem : MonoBehaviour
             {
                 hp_ = maxHp_;
             }
-            hp.fillAmount = (float)hp_ / (float)maxHp_;
+            hp.fillAmount = (float)hp_ / maxHp_;
         }
     }
 
