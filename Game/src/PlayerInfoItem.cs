@@ -87,9 +87,9 @@ public class PlayerInfoItem : MonoBehaviour
     /// <summary>
     /// Like the hit and heal handlers, this one and OnUpdateSp ignore events that come before Init.
     /// </summary>
-    void OnHidePlayerInfo(long obj)
+    void OnHidePlayerInfo(long playerId)
     {
-        if (data_ != null && obj == data_.ObjId)
+        if (data_ != null && playerId == data_.ObjId)
         {
             gameObject.SetActive(false);
         }
