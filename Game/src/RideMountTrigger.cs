@@ -30,27 +30,27 @@ public class RideMountTrigger : MonoBehaviour
         {
             return;
         }
-        var t1 = collision.transform.parent.parent.GetComponent<BaseObject>();
-        var t2 = transform.parent.parent.GetComponent<BaseObject>();
-        if (t2 == null)
+        var other = collision.transform.parent.parent.GetComponent<BaseObject>();
+        var owner = transform.parent.parent.GetComponent<BaseObject>();
+        if (owner == null)
         {
             return;
         }
-        if (t1 == null)
+        if (other == null)
         {
             return;
         }
 
         //坐骑碰到了玩家
-        if (t1.ObjType == ObjectType.mount)
+        if (other.ObjType == ObjectType.mount)
         {
             // A ride needs a character falling from a jump, within ride_mount_limitY (20) units of
             // the mount in y.
-            if ((t2 as Charater).IsJumpDown)
+            if ((owner as Charater).IsJumpDown)
             {
-                if (Mathf.Abs(t1.transform.localPosition.y - t2.transform.localPosition.y) <= Common.ride_mount_limitY)
+                if (Mathf.Abs(other.transform.localPosition.y - owner.transform.localPosition.y) <= Common.ride_mount_limitY)
                 {
-                    (t2 as Charater).RideMount(t1 as Mount);
+                    (owner as Charater).RideMount(other as Mount);
                 }
             }
 
