@@ -188,10 +188,10 @@ public class SelectMapRole : MonoBehaviour
     public void Init(SelectMap selectMapUI)
     {
         selectMapUI_ = selectMapUI;
-        int num = Singleton<NetData.RoomModel>.Instance.PlayerInfos.Count;
+        int playerCount = Singleton<NetData.RoomModel>.Instance.PlayerInfos.Count;
         for (int i = 0; i < transform.childCount; i++)
         {
-            transform.GetChild(i).gameObject.SetActive(i < num);
+            transform.GetChild(i).gameObject.SetActive(i < playerCount);
         }
     }
 }
