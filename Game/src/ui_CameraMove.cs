@@ -18,7 +18,7 @@ public class ui_CameraMove : ui_BaseNode
         var pren = transform.Find("InputField_pre").GetComponent<InputField>().text;
 
         var dTime = transform.Find("InputField_delay").GetComponent<InputField>().text;
-        var jsonData = new JsonData
+        return new JsonData
         {
             ["x"] = tx == "" ? 0 : float.Parse(tx),
             ["y"] = ty == "" ? 0 : float.Parse(ty),
@@ -27,6 +27,5 @@ public class ui_CameraMove : ui_BaseNode
             ["time_delay"] = dTime == "" ? 0 : float.Parse(dTime),
             ["name"] = transform.name,
         };
-        return jsonData;
     }
 }
