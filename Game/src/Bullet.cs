@@ -49,7 +49,7 @@ public class Bullet : BaseObject
         life_ -= Time.deltaTime;
         if (life_ <= 0 && !isExplode_)
         {
-            if (item_.type == 1 || item_.type == 2)
+            if (item_.type == (int)BulletType.follow_and_explode || item_.type == (int)BulletType.move_and_explode)
             {
                 Explode();
             }
@@ -59,7 +59,7 @@ public class Bullet : BaseObject
             }
         }
 
-        if (item_.type == 1)
+        if (item_.type == (int)BulletType.follow_and_explode)
         {
             FollowAim();
         }
@@ -148,7 +148,7 @@ public class Bullet : BaseObject
             {
                 // Only type 2 bullets explode when the path ends, and only if no hit has set off
                 // the explosion already. Every other type goes straight back to the pool.
-                if ((item_.type == 2) && !isExplode_)
+                if ((item_.type == (int)BulletType.move_and_explode) && !isExplode_)
                 {
                     Explode();
                 }
@@ -181,7 +181,7 @@ public class Bullet : BaseObject
 
                 tweener2_.SetEase(tweenPath_.ease).OnComplete(() =>
                 {
-                    if ((item_.type == 2) && !isExplode_)
+                    if ((item_.type == (int)BulletType.move_and_explode) && !isExplode_)
                     {
                         Explode();
                     }
@@ -368,19 +368,19 @@ public class Bullet : BaseObject
         switch (item_.attack_type)
         {
             //普通攻击
-            case 1:
+            case (int)BulletAttackType.handupObj:
                 return obj.ObjId == master_.HandupObj.ObjId;
             //附加挂载
-            case 2:
+            case (int)BulletAttackType.exceptHandupObj:
                 return obj.ObjId != master_.HandupObj.ObjId;
             //倒地攻击
-            case 3:
+            case (int)BulletAttackType.falldownObj:
                 return obj.IsFallDown;
             //击飞怪物
-            case 4:
+            case (int)BulletAttackType.exceptFalldownObj:
                 return obj.IsFallDown == false && obj.BeHitFly == false;
             //跳跃攻击
-            case 5:
+            case (int)BulletAttackType.exceptJumpObj:
                 // Type 5 assumes the target is a Charater. Any other target makes c null.
                 var c = obj as Charater;
                 return c.JumpState == false;
@@ -403,11 +403,11 @@ public class Bullet : BaseObject
             objsz = v.size;
         }
 
-        if (item_.type == 0)
+        if (item_.type == (int)BulletType.normal)
         {
             return Mathf.Abs(master_.gameObject.GetComponent<RectTransform>().localPosition.y - obj.gameObject.GetComponent<Transform>().localPosition.y) <= item_.attake_area + objsz;
         }
-        else if(item_.type == 1 || item_.type == 2)
+        else if(item_.type == (int)BulletType.follow_and_explode || item_.type == (int)BulletType.move_and_explode)
         {
             // Types 1 and 2 measure the vertical gap from the bullet itself; type 0 measures it
             // from the shooter. Example: attake_area 20 and monster size 15 count anything within
