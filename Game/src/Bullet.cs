@@ -399,8 +399,7 @@ public class Bullet : BaseObject
         if (obj.objType_ == ObjectType.monster)
         {
 
-            var v = Singleton<DataManager>.Instance.GetMonsterItemByID(obj.Data.Id);
-            objsz = v.size;
+            objsz = Singleton<DataManager>.Instance.GetMonsterItemByID(obj.Data.Id).size;
         }
 
         if (item_.type == (int)BulletType.normal)
@@ -448,8 +447,7 @@ public class Bullet : BaseObject
         //坐骑需要特殊处理 归属于坐骑的主人
         if (master_.ObjType == ObjectType.mount)
         {
-            BaseObject roto = ((Mount)master_).Master;
-            tempMaster = roto;
+            tempMaster = ((Mount)master_).Master;
         }
 
         if (tempMaster == null)
