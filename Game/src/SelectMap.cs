@@ -30,7 +30,7 @@ public class SelectMap : MonoBehaviour
     void Awake()
     {
         cam = GameObject.Find("MainCamera").GetComponent<Camera>();
-        float curRate = (float)Screen.width / (float)Screen.height; ;
+        float curRate = (float)Screen.width / Screen.height;
         float scalefactor = curRate / 1.5f;
 
         cam.orthographicSize = cameraSize_ / scalefactor;
