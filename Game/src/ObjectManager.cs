@@ -144,11 +144,11 @@ public class ObjectManager : Singleton<ObjectManager>
 
         // follow_obj 1 follows the master's first child, and 2 follows the first child of
         // HandupObj. Both need that child to exist. Other values follow nothing.
-        if (bulletItem.follow_obj == 1)
+        if (bulletItem.follow_obj == (int)BulletFollowObj.master)
         {
             bulletModel.followObj = bulletData.master.transform.GetChild(0).gameObject;
         }
-        if (bulletItem.follow_obj == 2)
+        if (bulletItem.follow_obj == (int)BulletFollowObj.handupObj)
         {
             bulletModel.followObj = bulletData.master.HandupObj.transform.GetChild(0).gameObject;
         }
