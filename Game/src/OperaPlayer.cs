@@ -49,9 +49,6 @@ public class OperaPlayer : Singleton<OperaPlayer> {
 		if (opera_name == null || opera_name == "") {
 			return;
 		}
-		if (opera_name == null || opera_name == "") {
-			return;
-		}
 		string filePath = "zEditorOnly/opera/script/" + opera_name + ".json";
 		string dat = Util.ReadAllTextFromStreamingAssets (filePath);
 		// A missing file reads as "", which LitJson turns into an empty JsonData, not null.
