@@ -16,7 +16,7 @@ public class ui_CameraShake : ui_BaseNode
         // read them.
         var pren = transform.Find("InputField_pre").GetComponent<InputField>().text;
         var dTime = transform.Find("InputField_delay").GetComponent<InputField>().text;
-        var jsonData = new JsonData
+        return new JsonData
         {
             ["count"] = count == "" ? 0 : int.Parse(count),
             ["time"] = time == "" ? 0 : float.Parse(time),
@@ -25,7 +25,5 @@ public class ui_CameraShake : ui_BaseNode
             ["time_delay"] = dTime == "" ? 0 : float.Parse(dTime),
             ["name"] = transform.name,
         };
-
-        return jsonData;
     }
 }
