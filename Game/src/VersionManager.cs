@@ -409,8 +409,7 @@ public class VersionManager
                     return;
                 }
                 string url = urlRoot + itemPath;
-                string hashPath = newFileList[itemPath];
-                files[url] = hashPath;
+                files[url] = newFileList[itemPath];
             }
             DownloadFiles(files, urlRoot, downloadPath, (msg) =>
             {
@@ -479,7 +478,6 @@ public class VersionManager
         {
             iCurrentFile++;
             string url = currentFile.Entry.Key as string;
-            string hashCode = currentFile.Entry.Value as string;
 
             WwwDownloader.instance.AddTask(url, (taskId, www) =>
             {
